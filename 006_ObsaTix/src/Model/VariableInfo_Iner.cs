@@ -1,0 +1,29 @@
+using System.Collections.ObjectModel;
+
+namespace ObsaTix.Model
+{
+    /// <summary>
+    /// Limits, unit and option items of one variable, passed between the pages and the host.
+    /// </summary>
+    public class VariableInfo_Iner
+    {
+        public string Name;
+        public int Addr;
+        public double CurentVal;
+        public double MinVal;
+        public double DefaultVal;
+        public double MaxVal;
+        public int Precision;
+        public string UnitName;
+        public int ModifyType;
+        public int VarEnumType;
+        public int ShowType;
+        public Collection<VariableItem_Iner> Items;
+    }
+
+    public class VariableItem_Iner
+    {
+        public double ItemVal;
+        public string ItemName;
+    }
+}
