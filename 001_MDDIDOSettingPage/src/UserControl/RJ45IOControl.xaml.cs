@@ -11,8 +11,6 @@ using ObsaTix.Utility;
 using ObsaTix.View;
 using System.Windows.Automation;
 
-using InoDataCore.DatabankManager;
-using InoDataCore.DatabankNetControl;
 
 namespace MDDIDOSettingPage.UserControl
 {

@@ -12,15 +12,9 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Timers;
 
-using ObsaTix.Core;
-using InoDataCore.LogicalRegion;
 using ObsaTix.Interface;
-using ObsaTix.Connect;
-using ObsaTix.Node;
 using ObsaTix.Utility;
 using ObsaTix.View;
-using InoMvvmNet.Message.Interface;
-using InoMvvmNet.Message;
 using System.Windows.Automation;
 using MDDIDOSettingPage.Mode;
 

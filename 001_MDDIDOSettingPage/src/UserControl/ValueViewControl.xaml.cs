@@ -4,7 +4,6 @@
  * a double and displays whatever text the address object produces for it.
  */
 using DIDOSettingPage.Mode;
-using ObsaTix.Core;
 using ObsaTix.Utility;
 using System.Windows;
 using System.Windows.Controls;

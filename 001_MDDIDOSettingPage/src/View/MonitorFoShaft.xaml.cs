@@ -11,7 +11,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using ObsaTix.BaseControl;
-using ObsaTix.Core;
 using MDDIDOSettingPage.UserControl;
 using System.Windows.Automation;
 using ObsaTix.Interface;

@@ -5,7 +5,6 @@
  */
 using System;
 using System.Windows;
-using ObsaTix.Language;
 
 namespace MDDIDOSettingPage.ViewModel
 {

@@ -2,7 +2,6 @@
  * Gives view models a PropertyChanged event and a protected way to raise it, plus a PageView field
  * for derived classes.
  */
-using ObsaTix.Core;
 using ObsaTix.View;
 using System.ComponentModel;
 

@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 
-namespace ObsaTix.Model
+namespace ObsaTix.Interface
 {
     /// <summary>
     /// Limits, unit and option items of one variable, passed between the pages and the host.
