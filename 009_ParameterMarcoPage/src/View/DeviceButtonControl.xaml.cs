@@ -5,7 +5,7 @@ using ParameterMarcoPage.ViewModel;
 using Microsoft.Win32;
 using ParameterMarcoPage.Utility;
 using ParameterMarcoPage.Common;
-using InoRemoteDebug.Core.Communication.DataParser;
+using EvbevioRemoteDebug.Core.Communication.DataParser;
 
 namespace ParameterMarcoPage.View
 {

@@ -5,7 +5,7 @@ using ParameterMarcoPage.ViewModel;
 using System.Data;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Effects;
+using System.Windows.Media.Effects;
 using ParameterMarcoPage.Model;
 using System.Windows.Threading;
 

@@ -1,4 +1,3 @@
-using ParameterMarcoPage.Interface;
 using ParameterMarcoPage.Model;
 using System;
 

@@ -188,7 +188,7 @@ namespace ParameterMarcoPage.ViewModel
                 if (model != null)
                 {
                     //电子标签验证
-                    if (!Utility.IsSameDevice(model.ElectronicTag, etag))
+                    if (!Common.Utility.IsSameDevice(model.ElectronicTag, etag))
                     {
                         if (System.Windows.MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000277", "当前文件电子标签与设备不符！是否确定写入?"),
                               LanguageHelper.GetStringResource("LogColumn_Tip", "提示"), System.Windows.MessageBoxButton.OKCancel,

@@ -1,7 +1,7 @@
 using CustomModel;
 using ObsaTix.View;
-using InoRemoteDebug;
-using InoRemoteDebug.Core;
+using EvbevioRemoteDebug;
+using EvbevioRemoteDebug.Core;
 using ParameterMarcoPage.Define;
 using ParameterMarcoPage.Model;
 using System;

@@ -1,7 +1,7 @@
 using ParameterMarcoPage.Common;
 using CustomModel;
-using InoRemoteDebug.Core.Communication.DataParser;
-using InoRemoteDebug.Core.Utility;
+using EvbevioRemoteDebug.Core.Communication.DataParser;
+using EvbevioRemoteDebug.Core.Utility;
 using ParameterMarcoPage.Define;
 using ParameterMarcoPage.Model;
 using System;
@@ -683,7 +683,7 @@ namespace ParameterMarcoPage.ViewModel
             {
                 target.FileLen = 0;
             }
-            JsonFile = Utility.VariablesConvertToJson(target, controlLen);
+            JsonFile = Common.Utility.VariablesConvertToJson(target, controlLen);
             return JsonFile;
         }
 
@@ -772,7 +772,7 @@ namespace ParameterMarcoPage.ViewModel
             {
                 target.FileLen = 0;
             }
-            JsonFile = Utility.VariablesConvertToJson(target, controlLen);
+            JsonFile = Common.Utility.VariablesConvertToJson(target, controlLen);
             return JsonFile;
         }
 

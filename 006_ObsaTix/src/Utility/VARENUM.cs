@@ -1,0 +1,10 @@
+namespace ObsaTix.Utility
+{
+    /// <summary>
+    /// Data type of a variable read from the drive.
+    /// </summary>
+    public enum VARENUM
+    {
+        USINT
+    }
+}
