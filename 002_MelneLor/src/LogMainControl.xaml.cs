@@ -87,6 +87,7 @@ namespace MelneLor
         public LogMainControl(IVariableInterop interOp, int intLanguageID)
         {
             InitializeComponent();
+            Interop = interOp;
             _languageID = intLanguageID;
             // The resource dictionary is chosen before the view model exists, so text looked up by
             // FindLanguage from then on comes from the selected language file.
