@@ -748,15 +748,11 @@ namespace GarneLio.ViewModel
                 return false;
         }
 
-        /// <summary>
-        /// This forwards to ReadParamCopy on the interop, not a write operation; lpFileData is
-        /// passed by ref, so the caller's array is not replaced.
-        /// </summary>
         public bool WriteParamCopy(string guid, ushort wAddr, ushort wDataLen, ushort[] lpFileData, ref ushort wDataSize)
         {
             if (_interop != null)
             {
-                return _interop.ReadParamCopy(guid, wAddr, wDataLen, ref lpFileData, ref wDataSize);
+                return _interop.WriteParamCopy(guid, wAddr, ref lpFileData);
             }
             else
                 return false;

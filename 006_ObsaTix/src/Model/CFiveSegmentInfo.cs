@@ -18,12 +18,12 @@ namespace ObsaTix.Model
         public IList<string> Value { get; set; }
     }
 
-    public class ExternGroupInfo
-    {
-    }
-
+    /// <summary>
+    /// The variables of one group, as the host hands them out.
+    /// </summary>
     public class CGroupVarInfo
     {
+        public IList<VarObj> Collection { get; set; }
     }
 
     /// <summary>

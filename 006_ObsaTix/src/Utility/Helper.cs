@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 
@@ -22,6 +23,25 @@ namespace ObsaTix.Utility
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// Every visual descendant of type T, depth first.
+        /// </summary>
+        public static IEnumerable<T> FindVisualChild<T>(DependencyObject obj) where T : DependencyObject
+        {
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(obj); i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(obj, i);
+                if (child is T)
+                {
+                    yield return (T)child;
+                }
+                foreach (T descendant in FindVisualChild<T>(child))
+                {
+                    yield return descendant;
+                }
+            }
         }
     }
 }
