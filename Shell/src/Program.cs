@@ -1,0 +1,44 @@
+using GarneLio;
+using IxvoDor;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace MotorDrive
+{
+    /// <summary>
+    /// The program's shell: one window with a tab per drive page, all bound to one drive module
+    /// of the host. The first argument picks the language: 2052 Chinese (default), 2057 English.
+    /// </summary>
+    public static class Program
+    {
+        private static readonly string[] ItemIds =
+        {
+            "MD_800DIDOSettingPage", "MD_ParamterMarcoPage", "MD_LogContainer", "MD_StunePage", "MD_ParamWizard",
+            "MD_MotorIdentification", "MD_BlackBoxDataPage", "MD_LogAnalysisContainer",
+        };
+
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            int languageLCID = args.Length > 0 ? int.Parse(args[0]) : 2052;
+            Application app = new Application();
+            app.Resources = new ResourceDictionary { Source = new Uri("pack://application:,,,/MotorDrive;component/src/Styles.xaml") };
+            HostInterop host = new HostInterop(languageLCID);
+            TabControl tabs = new TabControl();
+            foreach (string itemId in ItemIds)
+            {
+                MainControl page = new MainControl(host, HostInterop.ModuleGuid, itemId, languageLCID);
+                page.StartRefreshVariableValue();
+                tabs.Items.Add(new TabItem { Header = itemId, Content = page });
+            }
+            EvbevioChannelParameterControl channels = new EvbevioChannelParameterControl(host);
+            channels.Add(HostInterop.ModuleGuid, "0", "Drive", "Channel 1");
+            tabs.Items.Add(new TabItem { Header = "Channels", Content = channels });
+            Window window = new Window { Title = "Motor drive", Content = tabs, Width = 1280, Height = 860 };
+            // The pages set explicit shutdown, so closing the window ends the program here.
+            window.Closed += (sender, e) => app.Shutdown();
+            app.Run(window);
+        }
+    }
+}
