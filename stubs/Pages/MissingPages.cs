@@ -5,61 +5,52 @@ using ObsaTix.Interface;
 using ObsaTix.View;
 using System.Windows.Controls;
 
-namespace MDBlackBoxPage
+namespace StubPages
 {
-    public class MDBlackBoxControl : PageView
+    public class StubPage : PageView
     {
-        public MDBlackBoxControl(IVariableInterop interop, int languageLCID, string moduleGuid)
+        public StubPage(IVariableInterop interop, string moduleGuid)
         {
             Interop = interop;
-            strGuid = moduleGuid;
+            strGuid = moduleGuid ?? "";
             Content = new TextBlock { Text = GetType().Name };
         }
+    }
+}
+
+namespace MDBlackBoxPage
+{
+    public class MDBlackBoxControl : StubPages.StubPage
+    {
+        public MDBlackBoxControl(IVariableInterop interop, int languageLCID, string moduleGuid) : base(interop, moduleGuid) { }
     }
 }
 
 namespace MDStunePage
 {
-    public class MDStuneControl : PageView
+    public class MDStuneControl : StubPages.StubPage
     {
-        public MDStuneControl(IVariableInterop interop, int languageLCID)
-        {
-            Interop = interop;
-            Content = new TextBlock { Text = GetType().Name };
-        }
+        public MDStuneControl(IVariableInterop interop, int languageLCID) : base(interop, null) { }
     }
 
-    public class MDParamWizardControl : PageView
+    public class MDParamWizardControl : StubPages.StubPage
     {
-        public MDParamWizardControl(IVariableInterop interop, int languageLCID, string moduleGuid)
-        {
-            Interop = interop;
-            strGuid = moduleGuid;
-            Content = new TextBlock { Text = GetType().Name };
-        }
+        public MDParamWizardControl(IVariableInterop interop, int languageLCID, string moduleGuid) : base(interop, moduleGuid) { }
     }
 }
 
 namespace MDMotorIdentificationPage
 {
-    public class MDMotorIdentificationControl : PageView
+    public class MDMotorIdentificationControl : StubPages.StubPage
     {
-        public MDMotorIdentificationControl(IVariableInterop interop, int languageLCID)
-        {
-            Interop = interop;
-            Content = new TextBlock { Text = GetType().Name };
-        }
+        public MDMotorIdentificationControl(IVariableInterop interop, int languageLCID) : base(interop, null) { }
     }
 }
 
 namespace EvbevioLogAnalysisContainer.Control
 {
-    public class LogAnalysisMainControl : PageView
+    public class LogAnalysisMainControl : StubPages.StubPage
     {
-        public LogAnalysisMainControl(IVariableInterop interop, int languageLCID)
-        {
-            Interop = interop;
-            Content = new TextBlock { Text = GetType().Name };
-        }
+        public LogAnalysisMainControl(IVariableInterop interop, int languageLCID) : base(interop, null) { }
     }
 }
