@@ -263,7 +263,7 @@ namespace MelneLor
             if (nSelItemsCount > 6)
             {
                 string msgSelFileMax = FindLanguage("Msg_CanbeCheck", "最多可打开六条日志目录！").ToString();
-                string msgSelFileMaxCap = FindLanguage("Msg_Tips", "最多可打开六条日志目录！").ToString();
+                string msgSelFileMaxCap = FindLanguage("Msg_Tips", "提示").ToString();
                 MessageBox.Show(msgSelFileMax, msgSelFileMaxCap, MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 return;
             }
@@ -490,7 +490,7 @@ namespace MelneLor
             // message.
             if(bExportOk)
             {
-                string message = FindLanguage("Msg_SaveFileSucces", "文件打开成功！").ToString();
+                string message = FindLanguage("Msg_SaveFileSucces", "文件保存成功！").ToString();
                 string caption = FindLanguage("Msg_Tips", "提示").ToString();
                 MessageBox.Show(message, caption, MessageBoxButton.OK, MessageBoxImage.Asterisk);
             }
