@@ -13,6 +13,15 @@ namespace EvbevioLogData.Converter
     /// </summary>
     public class DataColorConverter : MarkupExtension, IValueConverter
     {
+        private static readonly ImageSource EventImage = CreateEventImage();
+
+        private static ImageSource CreateEventImage()
+        {
+            DrawingImage image = new DrawingImage(new GeometryDrawing(Brushes.Red, null, new RectangleGeometry(new Rect(0, 0, 10, 10))));
+            image.Freeze();
+            return image;
+        }
+
         public override object ProvideValue(IServiceProvider serviceProvider)
         {
             return this;
@@ -25,7 +34,7 @@ namespace EvbevioLogData.Converter
             {
                 return null;
             }
-            return new DrawingImage(new GeometryDrawing(Brushes.Red, null, new RectangleGeometry(new Rect(0, 0, 10, 10))));
+            return EventImage;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
