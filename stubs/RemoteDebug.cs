@@ -32,6 +32,10 @@ namespace EvbevioRemoteDebug.Core.Communication.DataParser
     {
         public object ParseResponseString(string response)
         {
+            if (response == null)
+            {
+                return null;
+            }
             try
             {
                 return JsonConvert.DeserializeObject<MarcoFileInfo>(response);

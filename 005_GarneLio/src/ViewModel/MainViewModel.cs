@@ -720,6 +720,7 @@ namespace GarneLio.ViewModel
                 result.MaxVal = info.MaxVal;
                 result.DefaultVal = info.DefaultVal;
                 result.Addr = info.Addr;
+                result.CurentVal = info.CurrentVal;
                 result.UnitName = info.UnitName;
                 result.Precision = info.Precision;
                 result.Items = new Collection<VariableItem_Iner>();
@@ -752,7 +753,8 @@ namespace GarneLio.ViewModel
         {
             if (_interop != null)
             {
-                return _interop.WriteParamCopy(guid, wAddr, ref lpFileData);
+                ushort[] data = lpFileData.Take(wDataLen).ToArray();
+                return _interop.WriteParamCopy(guid, wAddr, ref data);
             }
             else
                 return false;
