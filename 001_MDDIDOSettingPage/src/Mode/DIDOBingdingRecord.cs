@@ -3,13 +3,14 @@ using System;
 namespace MDDIDOSettingPage.Mode
 {
     /// <summary>
-    /// One row of the function table, for a terminal given by card and channel. Rows sort by card,
-    /// then channel.
+    /// One row of the function table: the function a terminal, given by card and channel, has. Rows
+    /// sort by card, then channel.
     /// </summary>
     public class DIDOBingdingRecord : IComparable<DIDOBingdingRecord>
     {
         public string CardIndex { get; set; }
         public string Channel { get; set; }
+        public string FunctionName { get; set; }
 
         public int CompareTo(DIDOBingdingRecord other)
         {

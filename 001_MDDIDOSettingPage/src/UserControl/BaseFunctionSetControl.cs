@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using ObsaTix.Interface;
-using ObsaTix.Interface;
 
 namespace MDDIDOSettingPage.UserControl
 {
@@ -12,11 +11,30 @@ namespace MDDIDOSettingPage.UserControl
     {
         protected IVariableInterop _interOp;
         private int _selVal;
+        private BindingList<VariableItem_Iner> _didoFunctions;
 
         public string Guid { get; set; }
         public string FuncAddr { get; set; }
+        public string Channel { get; set; }
         public VariableInfo_Iner FuncitonVar { get; set; }
-        public BindingList<VariableItem_Iner> DIDOFunctions { get; set; }
+
+        public BindingList<VariableItem_Iner> DIDOFunctions
+        {
+            get { return _didoFunctions; }
+            set
+            {
+                _didoFunctions = value;
+                OnPropertyChanged("DIDOFunctions");
+            }
+        }
+
+        /// <summary>
+        /// Name of the chosen function, or "" when none is chosen.
+        /// </summary>
+        public string FunctionName
+        {
+            get { return DIDOFunctions == null || SelVal < 0 || SelVal >= DIDOFunctions.Count ? "" : DIDOFunctions[SelVal].ItemName; }
+        }
 
         /// <summary>
         /// Index of the chosen item in DIDOFunctions.

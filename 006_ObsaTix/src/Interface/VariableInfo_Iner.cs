@@ -21,9 +21,12 @@ namespace ObsaTix.Interface
         public Collection<VariableItem_Iner> Items;
     }
 
+    /// <summary>
+    /// One choice of a variable; properties, so that a list can show ItemName.
+    /// </summary>
     public class VariableItem_Iner
     {
-        public double ItemVal;
-        public string ItemName;
+        public double ItemVal { get; set; }
+        public string ItemName { get; set; }
     }
 }
