@@ -292,7 +292,8 @@ namespace ParameterMarcoPage.View
 
         /// <summary>
         /// The selection is cleared before the editor opens, so a new file starts empty. The list
-        /// is refreshed whatever the editor returns, whereas OnEdit refreshes only on OK.
+        /// is refreshed whatever the editor returns, whereas OnEdit refreshes only on OK. A new
+        /// motor macro is filled from the motor group picked instead.
         /// </summary>
         private void OnCreateNewFile(object sender, RoutedEventArgs e)
         {
@@ -312,6 +313,20 @@ namespace ParameterMarcoPage.View
             if (fileViewModel != null && fileViewModel.CurVariableListViewModel != null)
             {
                 fileViewModel.CurrentVariableListViewModel.ClearAllSelcted();
+                // A motor macro takes all the functions of the motor group the user picks.
+                if (fileViewModel.IsMotorMarco)
+                {
+                    NewMotorMarcoPage motorPage = new NewMotorMarcoPage();
+                    if (motorPage.ShowDialog() == true)
+                    {
+                        fileViewModel.SetNewFileContent(ParameterMarcoPage.Define.FileType.MotorMarco, motorPage.GetSelectGroupID());
+                        if (Parient != null)
+                        {
+                            Parient.UpdateGrid();
+                        }
+                    }
+                    return;
+                }
                 EditUserVariablePage page = new EditUserVariablePage(variableListViewModel, fileViewModel.IsMotorMarco);
                 fileViewModel.CurVariableListViewModel.Owner = page;
                 page.DataContext = variableListViewModel;

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using ParameterMarcoPage.Model;
 using ParameterMarcoPage.ViewModel;
 
@@ -19,6 +20,11 @@ namespace ParameterMarcoPage.View
             InitializeComponent();
             var motorViewModel = new NewMotorMarcoViewModel();
             DataContext = motorViewModel;
+            // One column per motor group, listing the group's functions.
+            for (int i = 0; i < motorViewModel.MotorMarcoGroups.Count; i++)
+            {
+                NewMotorMarcoDataGrid.Columns.Add(new DataGridTextColumn { Header = motorViewModel.MotorMarcoGroups[i].GroupName, Binding = new Binding("Group[" + i + "]") });
+            }
             _selectGroupID = motorViewModel.GroupNo;
         }
 

@@ -362,8 +362,10 @@ namespace ParameterMarcoPage.View
             {
                 if (this._parent != null)
                 {
-                    // The tree is rebuilt from the lists cached at the last query, without asking
-                    // the server again.
+                    // The tree is rebuilt from the lists cached at the last query, less the
+                    // deleted file, without asking the server again.
+                    _listFileMarcoServerFile?.RemoveAll(file => file.FileKey == key);
+                    _listMotorMarcoServerFile?.RemoveAll(file => file.FileKey == key);
                     this._parent.UpdateTreeFromServer(_listFileMarcoServerFile, _listMotorMarcoServerFile);
                 }
                 MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000261", "删除成功！"));

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
+using ParameterMarcoPage.Define;
 using ParameterMarcoPage.Model;
 
 namespace ParameterMarcoPage.ViewModel
@@ -13,6 +15,29 @@ namespace ParameterMarcoPage.ViewModel
         {
             _groupNo = 0;
             _motorMarcoGroup = new System.Collections.Generic.List<System.Collections.Generic.IList<string>>();
+            // Row i holds the i-th function of each group, "" past a group's end.
+            foreach (MotorMarcoGroups group in MotorMarcoGroups)
+            {
+                _motorMarcoGroup.Add(group.FunctionNames);
+            }
+            int rows = _motorMarcoGroup.Count == 0 ? 0 : _motorMarcoGroup.Max(g => g.Count);
+            for (int i = 0; i < rows; i++)
+            {
+                var item = new NewMotorMarcoItemViewModel(null, _motorMarcoGroup.Count);
+                for (int j = 0; j < _motorMarcoGroup.Count; j++)
+                {
+                    item.Group[j] = i < _motorMarcoGroup[j].Count ? _motorMarcoGroup[j][i] : "";
+                }
+                _groupItemCollection.Add(item);
+            }
+        }
+
+        /// <summary>
+        /// The motor groups of the device's macro configuration.
+        /// </summary>
+        public ObservableCollection<MotorMarcoGroups> MotorMarcoGroups
+        {
+            get { return Constants.ParameterMarcoModel.MotorMarcoModel.ListMotorMarcoGroup; }
         }
 
         public ObservableCollection<NewMotorMarcoItemViewModel> NewMotorMarcoItemCollection

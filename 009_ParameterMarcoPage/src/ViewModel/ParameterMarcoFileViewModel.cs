@@ -424,14 +424,16 @@ namespace ParameterMarcoPage.ViewModel
             }
             else if (fileType == FileType.MotorMarco)
             {
-                    IList<string> tmpControlList = new List<string>();
+                    // A motor macro holds the functions of the chosen group (0-based), its control
+                    // functions among the control entries.
+                    IList<string> tmpControlList = Constants.ParameterMarcoModel.MotorMarcoModel.ListMotorMarcoGroup[selectGroupID].FunctionNames;
                     for (int i = 0; i < tmpControlList.Count; i++)
                     {
                         VariablesInfo info = new VariablesInfo();
                         Variable tmpVar = AddMatchedVar(_device, tmpControlList[i]);
                         info.Address = tmpVar.Address;
                         info.Value = ushort.Parse(tmpVar.DefaultValue);
-                        VariableList.Add(info);
+                        (Constants.ControlFunctions.ContainsKey(tmpControlList[i]) ? ControlList : VariableList).Add(info);
                     }
             }
 

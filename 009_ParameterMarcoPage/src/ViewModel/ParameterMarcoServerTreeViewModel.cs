@@ -29,6 +29,11 @@ namespace ParameterMarcoPage.ViewModel
         public ParameterMarcoServerTreeViewModel(object parent, Device device)
         {
             _parent = parent;
+            // The file view models read the device through the page, as on the device side.
+            if (parent is ViewModelBase)
+            {
+                _basePage = ((ViewModelBase)parent)._basePage;
+            }
             this.Device = device; //设置设备参数
             // 构造Tree
             UpdateFileTree();
