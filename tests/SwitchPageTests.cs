@@ -5,25 +5,32 @@ using Xunit;
 public class SwitchPageTests
 {
     [Fact]
-    public void StepsBackAndForthAndDropsForwardPagesOnPush()
+    public void StepsBackAndForthAndDropsForwardPagesOnANewPage()
     {
         SwitchPageManger pages = new SwitchPageManger();
         List<string> shown = new List<string>();
+        string current = null;
+        // As the host does: the page being left is pushed, with the callback that shows it again.
         void Show(string pageId)
         {
+            if (current != null)
+            {
+                pages.Push<string>(Show, current);
+            }
+            current = pageId;
             shown.Add(pageId);
-            pages.Push<string>(Show, pageId);
         }
-        pages.Push<string>(Show, "A");
-        pages.Push<string>(Show, "B");
-        pages.Push<string>(Show, "C");
+        Show("A");
+        Show("B");
+        Show("C");
         pages.PreviousPage();
         pages.PreviousPage();
         pages.PreviousPage();
         pages.BackPage();
-        pages.Push<string>(Show, "D");
+        Show("D");
         pages.BackPage();
         pages.PreviousPage();
-        Assert.Equal(new[] { "B", "A", "B", "B" }, shown);
+        pages.PreviousPage();
+        Assert.Equal(new[] { "A", "B", "C", "B", "A", "B", "D", "B", "A" }, shown);
     }
 }

@@ -4,16 +4,18 @@ using System.Collections.Generic;
 namespace GarneLio
 {
     /// <summary>
-    /// The page history shared by every function diagram control: each shown page is pushed with
-    /// the callback that brings it back, and PreviousPage and BackPage step back and forth through
-    /// it. A push made while a step is being replayed is ignored, so stepping keeps the history.
+    /// The page history shared by every function diagram control. The host pushes the page it
+    /// leaves, with the callback that brings it back; PreviousPage returns to the last page left
+    /// and BackPage goes forward again. The page left while stepping is pushed on the other side,
+    /// and a new push outside a step drops the forward pages.
     /// </summary>
     public class SwitchPageManger
     {
         private static readonly SwitchPageManger _instance = new SwitchPageManger();
-        private readonly List<Action> _pages = new List<Action>();
-        private int _current = -1;
-        private bool _isSwitching;
+        private readonly List<Action> _previous = new List<Action>();
+        private readonly List<Action> _next = new List<Action>();
+        // -1 while stepping back, 1 while stepping forward, 0 otherwise.
+        private int _direction;
 
         public static SwitchPageManger Instance()
         {
@@ -22,40 +24,45 @@ namespace GarneLio
 
         public void Push<T>(Action<T> callback, T parameter)
         {
-            if (_isSwitching)
+            Action page = () => callback(parameter);
+            if (_direction < 0)
             {
+                _next.Add(page);
                 return;
             }
-            _pages.RemoveRange(_current + 1, _pages.Count - _current - 1);
-            _pages.Add(() => callback(parameter));
-            _current = _pages.Count - 1;
+            if (_direction == 0)
+            {
+                _next.Clear();
+            }
+            _previous.Add(page);
         }
 
         public void PreviousPage()
         {
-            SwitchTo(_current - 1);
+            Step(_previous, -1);
         }
 
         public void BackPage()
         {
-            SwitchTo(_current + 1);
+            Step(_next, 1);
         }
 
-        private void SwitchTo(int index)
+        private void Step(List<Action> pages, int direction)
         {
-            if (index < 0 || index >= _pages.Count)
+            if (pages.Count == 0)
             {
                 return;
             }
-            _current = index;
-            _isSwitching = true;
+            Action page = pages[pages.Count - 1];
+            pages.RemoveAt(pages.Count - 1);
+            _direction = direction;
             try
             {
-                _pages[index]();
+                page();
             }
             finally
             {
-                _isSwitching = false;
+                _direction = 0;
             }
         }
     }

@@ -1,14 +1,17 @@
 using GarneLio;
+using GarneLio.Model;
 using IxvoDor;
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
 namespace MotorDrive
 {
     /// <summary>
-    /// The program's shell: one window with a tab per drive page, all bound to one drive module
-    /// of the host. The first argument picks the language: 2052 Chinese (default), 2057 English.
+    /// The program's shell: one window with a tab per drive page and one for the drive's function
+    /// diagram, all bound to one drive module of the host. The first argument picks the language: 2052 Chinese (default), 2057 English.
     /// </summary>
     public static class Program
     {
@@ -26,19 +29,53 @@ namespace MotorDrive
             app.Resources = new ResourceDictionary { Source = new Uri("pack://application:,,,/MotorDrive;component/src/Styles.xaml") };
             HostInterop host = new HostInterop(languageLCID);
             TabControl tabs = new TabControl();
+            List<MainControl> pages = new List<MainControl>();
             foreach (string itemId in ItemIds)
             {
                 MainControl page = new MainControl(host, HostInterop.ModuleGuid, itemId, languageLCID);
                 page.StartRefreshVariableValue();
+                pages.Add(page);
                 tabs.Items.Add(new TabItem { Header = itemId, Content = page });
             }
+            // The drive's function diagram: the host shows its first page, with the bottom bar, in
+            // its own tab and goes from page to page there.
+            FunctionDiagramInfo diagram = FunctionDiagramInfoManager.GetFunctionDiagramInfo(HostInterop.ModuleGuid, host.ElectronicTag, host.FunctionDiagramVersion);
+            FunctionDiagramLeafItem first = FirstLeaf(diagram.Collection);
+            host.DiagramTab = new TabItem { Header = "Function diagram" };
+            if (first != null)
+            {
+                host.GoToPageById(HostInterop.ModuleGuid, first.Id);
+            }
+            tabs.Items.Add(host.DiagramTab);
             EvbevioChannelParameterControl channels = new EvbevioChannelParameterControl(host);
             channels.Add(HostInterop.ModuleGuid, "0", "Drive", "Channel 1");
             tabs.Items.Add(new TabItem { Header = "Channels", Content = channels });
             Window window = new Window { Title = "Motor drive", Content = tabs, Width = 1280, Height = 860 };
-            // The pages set explicit shutdown, so closing the window ends the program here.
-            window.Closed += (sender, e) => app.Shutdown();
+            // The pages stop their timers; they set explicit shutdown, so closing the window ends
+            // the program here.
+            window.Closed += (sender, e) =>
+            {
+                foreach (MainControl page in pages.Concat(host.DiagramPages.Values))
+                {
+                    page.DestroyWindow();
+                }
+                app.Shutdown();
+            };
             app.Run(window);
+        }
+
+        private static FunctionDiagramLeafItem FirstLeaf(IEnumerable<FunctionDiagramItem> items)
+        {
+            foreach (FunctionDiagramItem item in items)
+            {
+                FunctionDiagramGroup group = item as FunctionDiagramGroup;
+                FunctionDiagramLeafItem leaf = group == null ? item as FunctionDiagramLeafItem : FirstLeaf(group.Collection);
+                if (leaf != null)
+                {
+                    return leaf;
+                }
+            }
+            return null;
         }
     }
 }

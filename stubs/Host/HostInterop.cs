@@ -3,8 +3,9 @@
 // lists. At construction it reads that description (Drive.json beside the program, in 008's
 // ModuleInfo form) and answers every page from it: values by address or name, kept per module or
 // axis and written only inside their limits; the parameter copy area, a word store per file; and
-// the free files in DriveFiles\<type>_<index>.bin beside the program. Channel events are accepted
-// and change nothing.
+// the free files in DriveFiles\<type>_<index>.bin beside the program. It shows the function
+// diagram's pages in one tab of the shell. Channel events are accepted and change nothing.
+using GarneLio;
 using GarneLio.Interop;
 using GarneLio.Model;
 using IxvoDor.Interface1;
@@ -254,7 +255,38 @@ namespace MotorDrive
         public CModuleInfo GetModuleInfo(string guid) { return new CModuleInfo(); }
         public string Translate(string original) { return original; }
         public int GetLanguageId() { return _languageId; }
-        public void GoToPageById(string guid, string pageID) { }
+
+        /// <summary>Where the host shows the function diagram's pages.</summary>
+        public System.Windows.Controls.ContentControl DiagramTab { get; set; }
+
+        /// <summary>The diagram pages shown so far, one control per diagram item.</summary>
+        public Dictionary<string, MainControl> DiagramPages { get; } = new Dictionary<string, MainControl>();
+
+        /// <summary>
+        /// Shows the item's page in the diagram tab; the page left is pushed on the page history,
+        /// and only the page shown refreshes.
+        /// </summary>
+        public void GoToPageById(string guid, string pageID)
+        {
+            MainControl page;
+            if (!DiagramPages.TryGetValue(pageID, out page))
+            {
+                page = new MainControl(this, guid, pageID);
+                DiagramPages[pageID] = page;
+            }
+            MainControl left = DiagramTab.Content as MainControl;
+            if (left == page)
+            {
+                return;
+            }
+            if (left != null)
+            {
+                left.SwitchPageToPushStack();
+                left.StopRefreshVariableValue();
+            }
+            page.StartRefreshVariableValue();
+            DiagramTab.Content = page;
+        }
 
         public string GetAddressByVarName(string guid, string varName)
         {

@@ -458,14 +458,14 @@ namespace GarneLio.ViewModel
             }
         }
         /// <summary>
-        /// Loads the popup view by reflection from EvbevioFunctionDiagramView.dll in the
-        /// application folder; the class is looked up in a device-specific PopUp namespace when
-        /// deviceName is non-empty. Shows the popup modally and returns the view after the dialog
+        /// Loads the popup view by reflection from the function diagram's view assembly in the
+        /// application folder, InoFunctionDiagramView.dll, which also holds the pop-ups; the class
+        /// is looked up in a device-specific PopUp namespace when deviceName is non-empty. Shows the popup modally and returns the view after the dialog
         /// closes.
         /// </summary>
         public UserControl PopupWindow(UserControl containerView, string className, string title,string deviceName)
         {
-            string filePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EvbevioFunctionDiagramView.dll");
+            string filePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InoFunctionDiagramView.dll");
 
             this.PopUpWindow = new PopUpWindow.PopUp();
             string nameSpace = "EvbevioFunctionDiagramView.View.PopUp";
