@@ -221,7 +221,7 @@ namespace MDStunePage.UserControl
                 if (!_enable.Equals(value))
                 {
                     _enable = value;
-                    OnPropertyChanged("Enable");
+                    OnPropertyChanged("Enable2");
 
                 }
             }

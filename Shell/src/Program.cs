@@ -48,7 +48,14 @@ namespace MotorDrive
             }
             tabs.Items.Add(host.DiagramTab);
             EvbevioChannelParameterControl channels = new EvbevioChannelParameterControl(host);
-            channels.Add(HostInterop.ModuleGuid, "0", "Drive", "Channel 1");
+            // One channel of each kind the tree sorts: plain, bits of a word and history.
+            channels.Add(HostInterop.ModuleGuid, "1", "Drive", host.OnGetChannelName(HostInterop.ModuleGuid, "1"));
+            channels.Add(HostInterop.ModuleGuid, "2_BIT0", "Drive", "Running");
+            channels.Add(HostInterop.ModuleGuid, "2_BIT1", "Drive", "Fault");
+            for (int i = 0; i < 3; i++)
+            {
+                channels.Add(HostInterop.ModuleGuid, "3_Persistence" + i, "Drive", "");
+            }
             tabs.Items.Add(new TabItem { Header = "Channels", Content = channels });
             Window window = new Window { Title = "Motor drive", Content = tabs, Width = 1280, Height = 860 };
             // The pages stop their timers; they set explicit shutdown, so closing the window ends

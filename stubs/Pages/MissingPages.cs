@@ -1,5 +1,5 @@
 // Stand-ins for the drive pages that GarneLio's MainViewModel opens but that are not shipped in
-// these parts (black box, tuning, parameter wizard, motor identification, log analysis). Each is
+// these parts (black box, parameter wizard, motor identification, log analysis). Each is
 // an empty page that takes the host's interop and shows its own name; none reads the drive.
 using ObsaTix.Interface;
 using ObsaTix.View;
@@ -28,11 +28,6 @@ namespace MDBlackBoxPage
 
 namespace MDStunePage
 {
-    public class MDStuneControl : StubPages.StubPage
-    {
-        public MDStuneControl(IVariableInterop interop, int languageLCID) : base(interop, null) { }
-    }
-
     public class MDParamWizardControl : StubPages.StubPage
     {
         public MDParamWizardControl(IVariableInterop interop, int languageLCID, string moduleGuid) : base(interop, moduleGuid) { }

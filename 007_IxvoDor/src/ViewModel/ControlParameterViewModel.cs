@@ -463,12 +463,22 @@ namespace IxvoDor.ViewModel
             var groupItem = this.FindGroupItemViewModel(moduleId);
             if (groupItem != null)
             {
-                // A bit index removes the whole bit sub-group, not just that bit, and persistence
-                // indices are treated as direct leaves.
+                // A bit index removes the whole bit sub-group, not just that bit; a history index
+                // removes its leaf from its history sub-group, and the sub-group once empty.
                 var channelIndices = Regex.Split(channelIndex, "_BIT");
+                var persistenceIndices = Regex.Split(channelIndex, "_Persistence");
                 if (channelIndices.Length == 2)
                 {
                     groupItem.RemoveGroup(channelIndices[0]);
+                }
+                else if (persistenceIndices.Length == 2 && groupItem.FindGroupItemViewModel(persistenceIndices[0]) != null)
+                {
+                    var persistenceGroup = groupItem.FindGroupItemViewModel(persistenceIndices[0]);
+                    persistenceGroup.Collection.Remove(persistenceGroup.Collection.OfType<LeafParameterItemViewModel>().FirstOrDefault(leaf => leaf.PersistenceIndex == persistenceIndices[1]));
+                    if (persistenceGroup.Collection.Count == 0)
+                    {
+                        groupItem.RemoveGroup(persistenceIndices[0]);
+                    }
                 }
                 else
                 {
@@ -1011,8 +1021,9 @@ namespace IxvoDor.ViewModel
         }
 
         /// <summary>
-        /// Makes every checked sub-group match the list: leaves whose index is listed are checked,
-        /// others unchecked, each through the interop; unchecked groups are left untouched.
+        /// Makes every checked history sub-group match the list: leaves whose index is listed are
+        /// checked, others unchecked, each through the interop; unchecked groups and bit groups are
+        /// left untouched.
         /// </summary>
         public void UpdatePersistenceGroup(ArrayList selctedPersistenceChannel)
         {
@@ -1025,16 +1036,13 @@ namespace IxvoDor.ViewModel
                         if (subitem is GroupParameterItemViewModel)
                         {
                             var groupItem = subitem as GroupParameterItemViewModel;
-                            if (groupItem.State)
+                            if (groupItem.State && groupItem.IsPersistenceChannelGroup)
                             {
                                 foreach (var leafitem in groupItem.Collection)
                                 {
                                     if (leafitem is LeafParameterItemViewModel)
                                     {
                                         var leafItem = leafitem as LeafParameterItemViewModel;
-                                        // Non-persistence leaves have a PersistenceIndex that is
-                                        // not listed, so a checked bit sub-group loses all its
-                                        // leaves here.
                                         if (selctedPersistenceChannel.IndexOf(leafItem.PersistenceIndex) != -1)
                                         {
                                             if (!leafItem.State)
