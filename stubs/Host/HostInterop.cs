@@ -298,7 +298,10 @@ namespace MotorDrive
         public ExternGroupInfo GetExternGroupInfo(string guid, string varAddress) { return (ExternGroupInfo)GetFunctionParam(guid, "ExternGroupInfo", varAddress); }
         public CGroupVarInfo GetGroupVarInfo(string guid, string groupName) { return (CGroupVarInfo)GetFunctionParam(guid, "GroupVarInfo", groupName); }
 
-        /// <summary>The options of each digit of a five-segment variable, written "digit:value[meaning]".</summary>
+        /// <summary>
+        /// The options of each digit of a five-segment variable, written "digit:value[meaning]",
+        /// with the option each digit holds now.
+        /// </summary>
         public CFiveSegmentInfo GetFiveSegmentInfo(string guid, string varAddress)
         {
             Parameter1 p = Find(varAddress);
@@ -306,10 +309,16 @@ namespace MotorDrive
             {
                 return null;
             }
+            string value = ((int)Value(guid, p)).ToString();
             var digits = p.codeDescription.Select(d => d.Split(new[] { ':' }, 2)).GroupBy(d => int.Parse(d[0])).OrderBy(g => g.Key);
             return new CFiveSegmentInfo
             {
-                Collection = digits.Select(g => new FiveSegmentVarObj { Value = g.Select(d => d[1]).ToList() }).ToList<FiveSegmentVarObj>(),
+                Collection = digits.Select(g => new FiveSegmentVarObj
+                {
+                    Name = "Digit " + g.Key,
+                    Value = g.Select(d => d[1]).ToList(),
+                    Selected = g.Select(d => d[1]).ToList().FindIndex(o => o.StartsWith((g.Key < value.Length ? value[value.Length - 1 - g.Key] : '0') + "[")),
+                }).ToList<FiveSegmentVarObj>(),
             };
         }
 

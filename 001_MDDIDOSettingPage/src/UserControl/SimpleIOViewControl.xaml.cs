@@ -1,6 +1,6 @@
 /*
  * Shows one digital signal as an on/off flag with a title. SetAddr stores a DigitalFunctionAddr.
- * Each UpdateValue then checks the enclosing DidoManageControl's online state. It either clears
+ * Each UpdateValue then checks the enclosing page's online state. It either clears
  * IsOn or decodes the incoming hex text and lets the address object decide the flag.
  */
 using DIDOSettingPage.Mode;
@@ -23,7 +23,7 @@ namespace MDDIDOSettingPage.UserControl
 
             Loaded += (object sender, RoutedEventArgs args) =>
             {
-                _didoManageControl = Helper.FindVisualParent<DidoManageControl>(this);
+                _didoManageControl = Helper.FindVisualParent<ObsaTix.View.PageView>(this);
             };
         }
 

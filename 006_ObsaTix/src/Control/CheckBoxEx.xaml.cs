@@ -229,6 +229,13 @@ namespace ObsaTix.Control
             {
                 bit = FiveSegmentRelevantBit;
             }
+            // With no bit at all, the box switches the whole value.
+            if (bit == -1)
+            {
+                WriteVarStr(VariableId, value.ToString());
+                ReadVar(VariableId);
+                return;
+            }
             
             try
             {

@@ -441,10 +441,10 @@ namespace ObsaTix.Control
             if (strItem != null)
             {
                 // SelectedItem is a KeyValuePair<int, string>, whose text reads "[key, value]".
-                // Splitting on the comma and dropping the trailing "]" gives the value with the
-                // space that follows the comma. For example, "[2, Off]" gives " Off".
+                // Splitting on the comma and dropping the space that follows it and the trailing
+                // "]" gives the value. For example, "[2, Off]" gives "Off".
                 string[] keyValue = Regex.Split(strItem, ",", RegexOptions.IgnoreCase);
-                string realValue = keyValue[1].Substring(0, keyValue[1].Length - 1);
+                string realValue = keyValue[1].Substring(1, keyValue[1].Length - 2);
 
                 var page = Helper.FindVisualParent<PageView>(this);
                 if (page != null)

@@ -4,6 +4,7 @@ using ObsaTix.BaseControl;
 using ObsaTix.Model;
 using ObsaTix.Utility;
 using ObsaTix.View;
+using ObsaTix.Window;
 
 namespace ObsaTix.Control
 {
@@ -19,9 +20,42 @@ namespace ObsaTix.Control
         public string ButtonUnPressedText { get; set; }
     }
 
+    /// <summary>
+    /// A button that edits a five-segment variable digit by digit in a FiveSegmentWindow and
+    /// writes the value picked.
+    /// </summary>
     public class ButtonFiveSegment : BindingVariableControl
     {
-        public string ButtonText { get; set; }
+        private readonly Button _button = new Button();
+
+        public ButtonFiveSegment()
+        {
+            _button.Click += (sender, e) => ShowFiveSegmentWindow();
+            Content = _button;
+        }
+
+        public string ButtonText
+        {
+            get { return _button.Content as string; }
+            set { _button.Content = value; }
+        }
+
+        private void ShowFiveSegmentWindow()
+        {
+            var pageView = Helper.FindVisualParent<PageView>(this);
+            if (pageView == null)
+            {
+                return;
+            }
+            var window = new FiveSegmentWindow(this) { Address = VariableId, Owner = System.Windows.Window.GetWindow(this) };
+            window.UpdateDataContext(pageView.GetFiveSegmentInfo(VariableId));
+            window.InitialData();
+            window.UpdateLanguage();
+            if (window.ShowDialog() == true)
+            {
+                pageView.WriteVarStr(VariableId, window.Value);
+            }
+        }
 
         public VarObj GetVarInfo()
         {

@@ -11,11 +11,14 @@ namespace ObsaTix.Model
     }
 
     /// <summary>
-    /// The options of one digit, each written "value[meaning]".
+    /// The options of one digit, each written "value[meaning]", with the digit's name and the
+    /// index of the option it holds now.
     /// </summary>
     public class FiveSegmentVarObj
     {
+        public string Name { get; set; }
         public IList<string> Value { get; set; }
+        public int Selected { get; set; }
     }
 
     /// <summary>

@@ -12,7 +12,7 @@ namespace MDDIDOSettingPage.View.Windows
     /// <summary>
     /// AOOffsetSettingWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class AOOffsetSettingWindow : Window
+    public partial class AOOffsetSettingWindow : Window, INotifyPropertyChanged
     {
         public AOOffsetSettingWindow(int iOffset)
         {           
