@@ -71,10 +71,10 @@ namespace MotorDrive
         /// <summary>The version of its function diagram.</summary>
         public string FunctionDiagramVersion { get { return _module.info.version; } }
 
-        /// <summary>Guid of each axis: the module's guid and the axis number.</summary>
-        public IEnumerable<Tuple<string, int>> Axes
+        /// <summary>Guid of an axis: the module's guid and the axis number.</summary>
+        private static string AxisGuid(Axis axis)
         {
-            get { return _module.axis.Select(a => Tuple.Create(ModuleGuid + "-axis" + a.number, a.number)); }
+            return ModuleGuid + "-axis" + axis.number;
         }
 
         private static int Address(Parameter1 p)
@@ -346,7 +346,7 @@ namespace MotorDrive
                     var shafts = new StringListWrapper();
                     foreach (var axis in _module.axis)
                     {
-                        shafts.stringList.Add(string.Join("_", ModuleGuid, axis.name, ModuleGuid + "-axis" + axis.number, axis.number));
+                        shafts.stringList.Add(string.Join("_", ModuleGuid, axis.name, AxisGuid(axis), axis.number));
                     }
                     return shafts;
                 case "GlobalVariable":
@@ -394,7 +394,7 @@ namespace MotorDrive
         /// <summary>The module and each of its axes are online.</summary>
         public bool IsOnline(string guid)
         {
-            return guid == ModuleGuid || Axes.Any(a => a.Item1 == guid);
+            return guid == ModuleGuid || _module.axis.Any(a => AxisGuid(a) == guid);
         }
 
         private Tuple<ushort, ushort, string, bool> SelectedCopyFile()
