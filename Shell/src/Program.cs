@@ -11,7 +11,8 @@ namespace MotorDrive
 {
     /// <summary>
     /// The program's shell: one window with a tab per drive page and one for the drive's function
-    /// diagram, all bound to one drive module of the host. The first argument picks the language: 2052 Chinese (default), 2057 English.
+    /// diagram, all bound to one drive module of the host. The first argument picks the language:
+    /// 2052 Chinese (default), 2057 English.
     /// </summary>
     public static class Program
     {

@@ -460,8 +460,8 @@ namespace GarneLio.ViewModel
         /// <summary>
         /// Loads the popup view by reflection from the function diagram's view assembly in the
         /// application folder, InoFunctionDiagramView.dll, which also holds the pop-ups; the class
-        /// is looked up in a device-specific PopUp namespace when deviceName is non-empty. Shows the popup modally and returns the view after the dialog
-        /// closes.
+        /// is looked up in a device-specific PopUp namespace when deviceName is non-empty. Shows
+        /// the popup modally and returns the view after the dialog closes.
         /// </summary>
         public UserControl PopupWindow(UserControl containerView, string className, string title,string deviceName)
         {
