@@ -49,9 +49,9 @@ namespace MDDIDOSettingPage.UserControl
         ///运转状态显示
         public void UpdateRunStatus(double code)
         {
-            // Codes are compared as doubles, so only exactly 1 to 5 match; 0, fractions,
+            // Codes are compared as doubles, so only exactly 0 to 5 match; fractions,
             // double.MinValue and any other value leave the title and IsOn as they were. E.g. 2
-            // shows the Reverse text with IsOn true, and 4 shows Tuning with IsOn false.
+            // shows the Reverse text with IsOn true, and 0 or 3 show Stop with IsOn false.
             if (code == 1)
             {
                 ///前進
@@ -64,7 +64,7 @@ namespace MDDIDOSettingPage.UserControl
                 TitleLable.Text = (string)Application.Current.FindResource("Reverse");
                 IsOn = true;
             }
-            else if (code == 3)
+            else if (code == 3 || code == 0)
             {
                 ///運転停止
                 TitleLable.Text = (string)Application.Current.FindResource("Stop");

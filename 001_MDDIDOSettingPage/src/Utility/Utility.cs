@@ -33,8 +33,9 @@ namespace MDDIDOSettingPage.Utility
             for (int i = 0; i < sortedList.Count(); i++)
             {
                 // Moving items into position keeps the same objects and raises move notifications
-                // instead of a reset; OrderBy uses T's default comparer.
-                collection.Move(collection.IndexOf(sortedList[i]), i);
+                // instead of a reset; OrderBy uses T's default comparer. The search starts at i, so an
+                // equal item already placed before i stays where it is.
+                collection.Move(i + collection.Skip(i).ToList().IndexOf(sortedList[i]), i);
             }
         }
     }

@@ -20,9 +20,9 @@ namespace MDDIDOSettingPage.View
     public partial class DIDOFunctionView : UserControlDisposeBase
     {
         /// <summary>
-        /// Created by ClearAll; GetRecord adds records to it.
+        /// Created empty here and anew by ClearAll; GetRecord adds records to it.
         /// </summary>
-        ObservableCollection<DIDOBingdingRecord> memberData;
+        ObservableCollection<DIDOBingdingRecord> memberData = new ObservableCollection<DIDOBingdingRecord>();
 
         public DIDOFunctionView()
         {

@@ -76,6 +76,8 @@ namespace MDDIDOSettingPage.View
         //****启动UI控件定时更新线程
         public bool Start()
         {
+            // A timer left from an earlier load is stopped first, so only one timer ticks.
+            Stop();
             _timer = new DispatcherTimer();
             _timer.Tick += new EventHandler(OnTimerTick);
             //刷新频率

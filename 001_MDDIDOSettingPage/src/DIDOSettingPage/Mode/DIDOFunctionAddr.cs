@@ -29,13 +29,13 @@ namespace DIDOSettingPage.Mode
         }
 
         /// <summary>
-        /// The value is truncated to int and ANDed with the mask; for example, bit index 3 gives
-        /// mask 8, so 12.0 yields true (12 &amp; 8 = 8) and 4.0 yields false (4 &amp; 8 = 0).
+        /// The value is truncated to its low 32 bits and ANDed with the mask; for example, bit index
+        /// 3 gives mask 8, so 12.0 yields true (12 &amp; 8 = 8) and 4.0 yields false (4 &amp; 8 = 0).
         /// </summary>
         public bool GetValue(double functionValue)
         {
-            int rd = (int)functionValue;
-            if ((_bitCmpValue & rd) > 0)
+            int rd = (int)(long)functionValue;
+            if ((_bitCmpValue & rd) != 0)
             {
                 return true;
             }
@@ -55,7 +55,7 @@ namespace DIDOSettingPage.Mode
                 if (value >= 0 && value <= 31)
                 {
                     _bitIndex = value;
-                    _bitCmpValue = (int)Math.Pow(2, value);
+                    _bitCmpValue = (int)(uint)Math.Pow(2, value);
                 }
             }
         }
@@ -162,10 +162,10 @@ namespace DIDOSettingPage.Mode
 
         public bool GetValue(double functionValue)
         {
-            int rd = (int)functionValue;
-            int cmpValue = 0;
-            // Picks the input or output mask by DIStatus, then applies the same bit test as
-            // DigitalFunctionAddr.GetValue.
+            int rd = (int)(long)functionValue;
+            int cmpValue = _diBitCmpValue;
+            // Picks the input or output mask by DIStatus, as FuncAddr picks the address (the shared
+            // port reads as input), then applies the same bit test as DigitalFunctionAddr.GetValue.
             if(DIStatus == 1)
             {
                 cmpValue = _diBitCmpValue;
@@ -175,7 +175,7 @@ namespace DIDOSettingPage.Mode
                 cmpValue = _doBitCmpValue;
             }
 
-            if ((cmpValue & rd) > 0)
+            if ((cmpValue & rd) != 0)
             {
                 return true;
             }
@@ -193,12 +193,12 @@ namespace DIDOSettingPage.Mode
             set
             {
                 // Same 0 to 31 range rule as DigitalFunctionAddr.BitIndex; Math.Pow returns a
-                // double, so the result is cast to int for the bitwise test.
+                // double, cast through uint to int so that bit 31 is the sign bit.
                 if (value >= 0 && value <= 31)
                 {
                     _diBitIndex = value;
                     double lv_BitCMP = Math.Pow(2.0, value);
-                    _diBitCmpValue = (int)lv_BitCMP;
+                    _diBitCmpValue = (int)(uint)lv_BitCMP;
                 }
             }
         }
@@ -212,7 +212,7 @@ namespace DIDOSettingPage.Mode
                 {
                     _doBitIndex = value;
                     double lv_BitCMP = Math.Pow(2.0, value);
-                    _doBitCmpValue = (int)lv_BitCMP;
+                    _doBitCmpValue = (int)(uint)lv_BitCMP;
                 }
             }
         }
