@@ -8,7 +8,8 @@ using System.IO;
 namespace EvbevioLogData.WriteExcelCSV
 {
     /// <summary>
-    /// Exports the catalog table: the save dialog and the two Excel writers (xlsx and xls).
+    /// Exports the catalog table: the save dialog and the two Excel writers (xls, and xlsx for the
+    /// 2007 format).
     /// </summary>
     public static class WriteExcel
     {
@@ -26,12 +27,12 @@ namespace EvbevioLogData.WriteExcelCSV
 
         public static bool TabletoExcel(string strSheetName, DataTable dataTable, string strFilePath)
         {
-            return Write(new XSSFWorkbook(), strSheetName, dataTable, strFilePath);
+            return Write(new HSSFWorkbook(), strSheetName, dataTable, strFilePath);
         }
 
         public static bool TabletoExcel07(string strSheetName, DataTable dataTable, string strFilePath)
         {
-            return Write(new HSSFWorkbook(), strSheetName, dataTable, strFilePath);
+            return Write(new XSSFWorkbook(), strSheetName, dataTable, strFilePath);
         }
 
         private static bool Write(IWorkbook workbook, string strSheetName, DataTable dataTable, string strFilePath)
