@@ -277,12 +277,13 @@ namespace ObsaTix.Control
                         }
 
                         int i = 0;
-                        // If the bit lies beyond the existing digits, zeros are added and the new
-                        // value goes at the bit index: "0x5", bit 3, value 1 gives "0x1005".
-                        while (OldStrValue.Length - 1 + i < bit)
+                        // If the bit lies beyond the existing digits (the length less the "0x"
+                        // prefix), zeros are added and the new value goes at the bit index: "0x5",
+                        // bit 3, value 1 gives "0x1005".
+                        while (OldStrValue.Length - 3 + i < bit)
                         {
                             i++;
-                            if (OldStrValue.Length - 1 + i == bit)
+                            if (OldStrValue.Length - 3 + i == bit)
                             {
                                 strTempValue += value.ToString();
                             }

@@ -264,12 +264,11 @@ namespace ObsaTix.Control
                 return;
             }
 
-            // Pressed colour has no branch here, so changing it takes effect on the next press
-            // state change.
-            if (e.Property.Name == "UnPressedBackgroundColor")
+            // Either colour repaints both shapes with the colour of the current press state.
+            if (e.Property.Name == "UnPressedBackgroundColor" || e.Property.Name == "PressedBackgroundColor")
             {
-                led.LedControl.Fill = new SolidColorBrush(led.UnPressedBackgroundColor);
-                led.LedRectangle.Fill = new SolidColorBrush(led.UnPressedBackgroundColor);
+                led.LedControl.Fill = new SolidColorBrush(led.IsPressed ? led.PressedBackgroundColor : led.UnPressedBackgroundColor);
+                led.LedRectangle.Fill = new SolidColorBrush(led.IsPressed ? led.PressedBackgroundColor : led.UnPressedBackgroundColor);
 
             }
             else if (e.Property.Name == "BorderColor")
@@ -305,6 +304,7 @@ namespace ObsaTix.Control
                         led.LedControl.Visibility = Visibility.Collapsed;
                         break;
                 }
+                led.UpdateClickState(led.IsPressed);
             }
             else if (e.Property.Name == "TextFontSize")
             {
@@ -312,7 +312,7 @@ namespace ObsaTix.Control
             }
             else if (e.Property.Name == "TextContent")
             {
-                led.contentText.Text = e.NewValue.ToString();
+                led.contentText.Text = (string)e.NewValue;
             }
             else if (e.Property.Name == "TextColor")
             {
@@ -357,9 +357,11 @@ namespace ObsaTix.Control
 
                     if (!string.IsNullOrEmpty(this.ToolTipMessage))
                     {
-                        // The message always starts on a new line, even when no variable text came
-                        // before it.
-                        strMessage.Append(Environment.NewLine);
+                        // The message starts on a new line after the variable text, if any.
+                        if (strMessage.Length > 0)
+                        {
+                            strMessage.Append(Environment.NewLine);
+                        }
                         strMessage.Append(this.ToolTipMessage);
                     }
 
@@ -399,8 +401,7 @@ namespace ObsaTix.Control
         /// <param name="isPressed"></param>
         private void UpdateClickState(bool isPressed)
         {
-            // Only the visible shape is repainted, which is why a later shape switch can show a
-            // stale fill.
+            // Only the visible shape is repainted; a shape switch repaints the shape it shows.
             switch (LightShape)
             {
                 case DispLedGreenEx.LightType.CIRCLE:

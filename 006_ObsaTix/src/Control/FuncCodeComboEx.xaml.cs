@@ -441,9 +441,9 @@ namespace ObsaTix.Control
             if (strItem != null)
             {
                 // SelectedItem is a KeyValuePair<int, string>, whose text reads "[key, value]".
-                // Splitting on the comma and dropping the space that follows it and the trailing
-                // "]" gives the value. For example, "[2, Off]" gives "Off".
-                string[] keyValue = Regex.Split(strItem, ",", RegexOptions.IgnoreCase);
+                // Splitting at the first comma and dropping the space that follows it and the
+                // trailing "]" gives the value, commas included. For example, "[2, Off]" gives "Off".
+                string[] keyValue = new Regex(",").Split(strItem, 2);
                 string realValue = keyValue[1].Substring(1, keyValue[1].Length - 2);
 
                 var page = Helper.FindVisualParent<PageView>(this);
@@ -670,7 +670,7 @@ namespace ObsaTix.Control
 
                             if (sCurVarValue.Length - 3 + exlen == bit)
                             {
-                                newVarValue += value.ToString();
+                                newVarValue += Convert.ToString(value, 16);
                             }
                             else
                             {
