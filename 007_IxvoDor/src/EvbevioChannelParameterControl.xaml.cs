@@ -172,12 +172,14 @@ namespace IxvoDor
                     if (item.State)
                     {
                         this._viewModel.OnItemChecked(item);
-                        if (item.IsPersistenceLeaf)
+                        // A check that OnItemChecked refused has reset State and leaves the list
+                        // alone; an index already listed is not added twice.
+                        if (item.IsPersistenceLeaf && item.State)
                         {
-                            // The persistence list is updated even when OnItemChecked refused the
-                            // check and reset State, so the list can hold an index whose leaf
-                            // stays unchecked.
-                            _selctedPersistenceChannel.Add(item.PersistenceIndex);
+                            if (!_selctedPersistenceChannel.Contains(item.PersistenceIndex))
+                            {
+                                _selctedPersistenceChannel.Add(item.PersistenceIndex);
+                            }
                             // Reapplies the list to every checked persistence group, so checking a
                             // history index in one group checks it in all of them.
                             UpdatePersistenceGroup();

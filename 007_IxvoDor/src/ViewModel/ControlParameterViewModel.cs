@@ -704,10 +704,11 @@ namespace IxvoDor.ViewModel
 
             if (this._interop != null)
             {
-                // When the host refuses, the record and parent states stay as they were while the
-                // checkbox already shows unchecked.
+                // When the host refuses, the record and parent states stay as they were and the
+                // leaf goes back to checked.
                 if (!this._interop.OnUnSelect(moduleId, channelIndex))
                 {
+                    itemViewModel.State = true;
                     return;
                 }
             }
