@@ -85,16 +85,16 @@ namespace ParameterMarcoPage
 
         /// <summary>
         /// Each tab view is sized to the page's ActualHeight minus a fixed offset. For example, a
-        /// height of 600 gives MinHeight 576.76 and MaxHeight 575.
+        /// height of 600 gives MinHeight 575 and MaxHeight 576.76.
         /// </summary>
         private void PageView_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             PageView currentPage = sender as PageView;
             double maxheight = currentPage.ActualHeight;
-            DeviceView.MinHeight = maxheight - 23.24;
-            ServerView.MinHeight = maxheight - 23.24;
-            DeviceView.MaxHeight = maxheight - 25;
-            ServerView.MaxHeight = maxheight - 25;
+            DeviceView.MinHeight = maxheight - 25;
+            ServerView.MinHeight = maxheight - 25;
+            DeviceView.MaxHeight = maxheight - 23.24;
+            ServerView.MaxHeight = maxheight - 23.24;
         }
 
 

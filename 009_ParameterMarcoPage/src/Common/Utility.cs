@@ -146,6 +146,10 @@ namespace ParameterMarcoPage.Common
             arameterMarcoModel.UserMarcoModel.MarcoFileName = LanguageHelper.GetStringResource("Txt_StringA000230", "用户宏");
             XmlNode xnAddressMap = XmlReaderEx.ExchangeNodeElement(addressMap);
             XmlElement xmlAddresses = xnAddressMap["Addresses"];
+            if (xmlAddresses == null)
+            {
+                return;
+            }
             foreach (XmlElement xmlAddresse in xmlAddresses.ChildNodes)
             {
                 if (xmlAddresse != null)
@@ -237,8 +241,8 @@ namespace ParameterMarcoPage.Common
             }
         }
         /// <summary>
-        /// A strategy is added only when it has both TriggerTarget and ControlFunction. A missing
-        /// ControlFunction returns at once, so later strategies are not read either.
+        /// A strategy is added only when it has both TriggerTarget and ControlFunction. A strategy
+        /// missing its ControlFunction is skipped, and the later strategies are still read.
         /// </summary>
         private static void ParseEffectStrategy(XmlElement effectStrategyElement, DeviceShowTypeModel deviceShowTypeModel)
         {
@@ -281,7 +285,7 @@ namespace ParameterMarcoPage.Common
                             XmlElement controlFunctionElement = childElement["ControlFunction"];
                             if (controlFunctionElement == null)
                             {
-                                return;
+                                continue;
                             }
 
                             foreach (XmlElement functionElement in controlFunctionElement.ChildNodes)
@@ -453,9 +457,9 @@ namespace ParameterMarcoPage.Common
 
         /// <summary>
         /// Appends to temp/log.txt relative to the working directory. The writer is opened when the
-        /// class is first used and shared by all callers.
+        /// class is first used and shared by all callers; each line is flushed as it is written.
         /// </summary>
-        private static StreamWriter sw = new StreamWriter("temp/log.txt", true);
+        private static StreamWriter sw = new StreamWriter("temp/log.txt", true) { AutoFlush = true };
         public static void Writelog(string strevent, string log)
         {
             sw.WriteLine(LanguageHelper.GetStringResource("LogColumn_Event", "事件") + strevent + LanguageHelper.GetStringResource("Txt_StringA000234", "消息") + log);

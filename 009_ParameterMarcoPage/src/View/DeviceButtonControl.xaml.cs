@@ -74,7 +74,7 @@ namespace ParameterMarcoPage.View
                 MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000243", "请先选择节点！"));
                 return;
             }
-            if (!Parient.IsBackuped(fileViewModel))
+            if (Parient != null && !Parient.IsBackuped(fileViewModel))
             {
                 MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000244", "当前节点无备份！"));
                 return;
@@ -278,8 +278,16 @@ namespace ParameterMarcoPage.View
                 var fileName = saveFileDialog.FileName;
                 string fileStr = fileViewModel.GetFileContentString();
 
-                JsonRW.WriteJsonFile(fileName, fileStr);
-                MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000249", "保存成功！"));
+                // A file that cannot be written, read-only or locked, reports the failure.
+                try
+                {
+                    JsonRW.WriteJsonFile(fileName, fileStr);
+                    MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000249", "保存成功！"));
+                }
+                catch (Exception)
+                {
+                    MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000250", "保存失败！"));
+                }
             }
             else
             {

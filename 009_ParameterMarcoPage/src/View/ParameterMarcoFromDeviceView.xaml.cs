@@ -298,9 +298,12 @@ namespace ParameterMarcoPage.View
                 // first.
                 if (id != 0 && MessageBox.Show(des, LanguageHelper.GetStringResource("Txt_StringA000252", "更新参数宏"), MessageBoxButton.OKCancel) == MessageBoxResult.OK && PageView != null)
                 {
-                    // Always writes to FP-15 here, even on devices whose list was filled from
-                    // A0-08.
+                    // Writes to the variable the list was filled from: FP-15, or A0-08 on the
+                    // device with that electronic tag.
                     var recoveryAdd= PageView.GetVariableInfo("FP-15");
+                    if (((CustomModel.Device)PageView.GetFunctionParam("GlobalVariable", "")).Info.ElectronicTag
+                        .Equals("0x000100200101FFFFFFFFFFFF01430001FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF"))
+                        recoveryAdd= PageView.GetVariableInfo("A0-08");
                     if (recoveryAdd!=null)
                     {
                         // WriteVarDl returns false when the write fails; the user is told either
@@ -315,6 +318,11 @@ namespace ParameterMarcoPage.View
                         }
                     }
 						//显示默认
+                    Recovery.SelectedIndex = 0;
+                }
+                else if (id != 0)
+                {
+                    // A cancelled entry goes back to the default too, so it can be picked again.
                     Recovery.SelectedIndex = 0;
                 }
             }

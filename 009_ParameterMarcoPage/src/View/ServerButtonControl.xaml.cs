@@ -322,7 +322,16 @@ namespace ParameterMarcoPage.View
                 var result = saveFileDlg.ShowDialog();
                 if (result.HasValue && result.Value)
                 {
-                    JsonRW.WriteJsonFile(saveFileDlg.FileName, filecontent);
+                    // A file that cannot be written, read-only or locked, reports the failure.
+                    try
+                    {
+                        JsonRW.WriteJsonFile(saveFileDlg.FileName, filecontent);
+                    }
+                    catch (Exception)
+                    {
+                        MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000250", "保存失败！"));
+                        return;
+                    }
                     if (!slience)
                     {
                         MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000249", "保存成功！"));
@@ -405,7 +414,8 @@ namespace ParameterMarcoPage.View
 
 
                 string result = _conmunication.UploadFile(upinfo);
-                if (result.Equals(""))
+                // The same success text as the upload of an opened file.
+                if (result.Contains("<success>true</success>"))
                 {
                     MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000257", "上传成功"));
                 }

@@ -31,6 +31,8 @@ namespace ParameterMarcoPage.View
 
             this.ResizeMode = ResizeMode.NoResize;
             this.Loaded += new RoutedEventHandler(OnLoad);
+            // The Topmost timer ends with the window.
+            this.Closed += (sender, e) => this.timer?.Stop();
         }
 
         /// <summary>
@@ -53,7 +55,7 @@ namespace ParameterMarcoPage.View
                 }
             }
             
-            // Sets Topmost again every second while the timer runs, so the editor keeps coming
+            // Sets Topmost again every second until the window closes, so the editor keeps coming
             // back above other windows.
             this.timer = new System.Windows.Threading.DispatcherTimer();
             this.timer.Interval = TimeSpan.FromSeconds(1);

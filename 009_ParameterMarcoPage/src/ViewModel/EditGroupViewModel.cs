@@ -225,8 +225,7 @@ namespace ParameterMarcoPage.ViewModel
                     return;
                 }
                 this._id = value;
-                // The combined name and id are refreshed without raising GroupNameAndID, so views
-                // bound to it are not notified.
+                // The combined name and id are refreshed, and GroupNameAndID is raised with them.
                 UpdateNameAndID(this._id, true);
                 this.OnPropertyChanged(PropertyName.GroupNo);
             }
@@ -262,6 +261,7 @@ namespace ParameterMarcoPage.ViewModel
             {
                 _nameID = _id + str;
             }
+            this.OnPropertyChanged(PropertyName.GroupNameAndID);
 
         }
 

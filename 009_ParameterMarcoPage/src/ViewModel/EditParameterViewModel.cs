@@ -334,7 +334,7 @@ namespace ParameterMarcoPage.ViewModel
             {
                 double dTempCurrVale = System.Double.Parse(Value);
                 double dbasic = System.Math.Pow(10, this.Param.Precision);
-                return (UInt16)Math.Round(dTempCurrVale * dbasic);
+                return (UInt16)(Int32)Math.Round(dTempCurrVale * dbasic);
 
             }
             catch (Exception ex)

@@ -20,7 +20,8 @@ namespace ParameterMarcoPage.ViewModel
         List<CustomModel.Variable> _controlVariables = new List<CustomModel.Variable>();
         List<CustomModel.Variable> _controlVarList = new List<CustomModel.Variable>();
         List<CustomModel.Variable> _listVariables = new List<CustomModel.Variable>();
-        private EditGroupModel[] _editGroupConnection;
+        // Empty until the device's groups are built, so a file applied without them finds no match.
+        private EditGroupModel[] _editGroupConnection = new EditGroupModel[0];
         public bool _isMotorMarco=false;
 
      
@@ -141,7 +142,7 @@ namespace ParameterMarcoPage.ViewModel
             {
                 return;
             }
-            if (ParameterMarcoPage.Define.Constants.ParameterMarcoModel.MotorMarcoModel.ListAddress == null)
+            if (ParameterMarcoPage.Define.Constants.ParameterMarcoModel.MotorMarcoModel.ListMotorMarcoGroup == null)
             {
                 return;
             }
@@ -247,6 +248,12 @@ namespace ParameterMarcoPage.ViewModel
                         System.Windows.MessageBox.Show(strErrorMsg);
                         return false;
                     }
+                }
+                else if (!string.IsNullOrEmpty(jsonMsg))
+                {
+                    // Content that is no macro file applies nothing; no content at all builds the
+                    // empty list.
+                    return false;
                 }
             }
             InitFuncodeListModel();
@@ -399,10 +406,15 @@ namespace ParameterMarcoPage.ViewModel
                             editVar.IsControlVariable = isControlVar;
                         }
                         editVar.CurValue = (info.Value / Math.Pow(10, editVar.Param.Precision)).ToString();
+                        // Later groups holding the same address get its value too; the control
+                        // list takes the variable once.
                         if (isControlVar)
                         {
                             editVar.IsEnableChange = false;
-                            _controlVarList.Add(editVar.Param);
+                            if (!bFinished)
+                            {
+                                _controlVarList.Add(editVar.Param);
+                            }
                         }
                         bFinished = true;
                         break;

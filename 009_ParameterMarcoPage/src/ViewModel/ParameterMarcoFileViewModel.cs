@@ -27,7 +27,7 @@ namespace ParameterMarcoPage.ViewModel
             public const string CurrentFileName = "CurrentFileName";
             public const string CurrentVariableListViewModel = "CurrentVariableListViewModel";
             public const string IsMotorMarco = "IsMotorMarco";
-            public const string InOnline = "InOnline";
+            public const string InOnline = "IsOnline";
             public const string EditUserVariablePageViewModel = "EditUserVariablePageViewModel";
         }
         bool _oldOnlineStatus = false;
@@ -72,8 +72,8 @@ namespace ParameterMarcoPage.ViewModel
                 {
                     // The electronic tag is expected as "0x" followed by 64 hex digits. It is
                     // packed four digits to one UInt16, giving the 16 words that DownLoadToDevice
-                    // writes to EleclabelIndex. If the tag is shorter, only a message is shown and
-                    // the unstripped string is still packed below.
+                    // writes to EleclabelIndex. If the tag is shorter, a message is shown and the
+                    // digits are filled up to 64 with F, the tag's mark for an unused field.
                     string strElecLabel = _device.Info.ElectronicTag;
                     
                     if (strElecLabel.StartsWith("0x") == true 
@@ -88,6 +88,7 @@ namespace ParameterMarcoPage.ViewModel
                         else
                         {
                             System.Windows.MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000287", "电子标签信息缺失"));
+                            strElecLabel = strElecLabel.Substring(2).PadRight(64, 'F');
                         }
                     }
                         
@@ -167,9 +168,10 @@ namespace ParameterMarcoPage.ViewModel
                 {
                     bool tmpolders = _basePage.IsOnline("");
                     // A notification is raised whenever the live status differs from the stored
-                    // _oldOnlineStatus. The getter itself never assigns that field.
+                    // _oldOnlineStatus, which then takes the new status.
                     if (tmpolders != this._oldOnlineStatus)
                     {
+                        this._oldOnlineStatus = tmpolders;
                         this.OnPropertyChanged(PropertyName.InOnline);
                     }
                     return tmpolders;
@@ -408,13 +410,13 @@ namespace ParameterMarcoPage.ViewModel
             EditGroupConnection = GetEditGroupConnetion();
             if (fileType == FileType.FileMarco)
             {
+                _controlList = Constants.ControlFunctions.Keys.ToList();
                 for (int i = 0; i < _controlList.Count; i++)
                 {
                     VariablesInfo info = new VariablesInfo();
                     string tmpFunCode = _controlList[i];
-                    // For a normal macro every function code in _controlList becomes a control
-                    // entry with its default value. _controlList must be set before this call or
-                    // Count throws.
+                    // For a normal macro every control function code becomes a control entry with
+                    // its default value.
                     Variable tmpVar = AddMatchedVar(_device, tmpFunCode);
                     info.Address = tmpVar.Address;
                     // ushort.Parse throws when DefaultValue is empty, non-numeric or above 65535.
@@ -790,6 +792,7 @@ namespace ParameterMarcoPage.ViewModel
                 || Constants.ParameterMarcoModel.MotorMarcoModel == null 
                 || Constants.ParameterMarcoModel.MotorMarcoModel.ListMotorMarcoGroup == null)
             {
+                retMessage = LanguageHelper.GetStringResource("Txt_StringA000293", "上传失败：文件上传失败！");
                 return false;
             }
             // Group numbers are 1-based and must lie between 1 and the number of configured
@@ -950,12 +953,14 @@ namespace ParameterMarcoPage.ViewModel
                 return false;
             }
             ushort len = outData[0];
-            // The maximum size is derived as len >> 3 and compared with FileLen before the final
-            // >> 1. For example 0x0643 gives 200 for the check and 100 as the stored FileMaxSize.
+            // The maximum size is bits 4 to 15 of the length word, derived as len >> 3 and then
+            // >> 1, as the upload does. For example 0x0643 gives 100, for the check and as the
+            // stored FileMaxSize.
             int FileMaxSize = len >> 3;
-            int ControlParamsCount = len & 0x07;
-            // The device must report at least one control parameter (low 3 bits) and the model
-            // must hold at least one control address.
+            int ControlParamsCount = len & (FileModel.FileType == FileType.MotorMarco ? 0x07 : 0x0F);
+            // The device must report at least one control parameter (the low 3 bits for a motor
+            // macro, 4 for a normal one, as the uploads read them) and the model must hold at
+            // least one control address.
             if (ControlParamsCount <= 0 || target.ControlVarAddrArray.Length == 0)
             {
                 msg = LanguageHelper.GetStringResource("Txt_StringA000314", "下载失败：控制参数个数为0！");
@@ -963,7 +968,7 @@ namespace ParameterMarcoPage.ViewModel
             }
             // An empty file is not downloaded. A file longer than the size derived above is
             // refused before anything is written.
-            if (FileMaxSize >= target.FileLen && target.FileLen > 0)
+            if ((FileMaxSize >> 1) >= target.FileLen && target.FileLen > 0)
             {
                 target.FileMaxSize = (ushort)(FileMaxSize >> 1); //单个宏文件的最大大小
                 if (DownloadMarcoFile(ref target))
@@ -1086,7 +1091,11 @@ namespace ParameterMarcoPage.ViewModel
             ushort sections = (ushort)(deviceFile.FileLen / 16);
             ushort[] data = new ushort[16];
             // The group index from PreDownload is written at offset 0. FindGroup returns -1 when
-            // no group matches, and that is sent as 0xFFFF.
+            // no group matches, and then nothing is written and the download fails.
+            if (deviceFile.MotorFileIndex < 0)
+            {
+                return false;
+            }
             data[0] = (ushort)deviceFile.MotorFileIndex;
             if (!WriteParamCopyCommand(ParamCopyIndexAddr.VariableHard, 0, 1, data))
             {
@@ -1279,6 +1288,12 @@ namespace ParameterMarcoPage.ViewModel
             DeviceMarcoFile target = FileModel.DeviceMarco;
 
             bool ret = false;
+            // Without a device file there is nothing to fill; DownLoadToDevice then stops at its
+            // own check.
+            if (target == null)
+            {
+                return ret;
+            }
 
             List<ushort> contralAddrTemp = new List<ushort>();
             List<ushort> contralDataTemp = new List<ushort>();

@@ -57,19 +57,19 @@ namespace ParameterMarcoPage.ViewModel
         private void LoadConfig(Device device)
         {
             // Nothing is loaded for a missing device or info, or for a tag shorter than 12
-            // characters. The length check runs before any 0x prefix is removed.
+            // characters. The length check runs after any 0x prefix is removed.
             if(null != device && null!=device.Info)
             {
                 string ElectronicTag = device.Info.ElectronicTag;
 
-                if(ElectronicTag.Length < 12)
-                {
-                    return;
-                }
-
                 if(ElectronicTag.StartsWith("0x")||ElectronicTag.StartsWith("0X"))
                 {
                     ElectronicTag = ElectronicTag.Substring(2, ElectronicTag.Length - 2);
+                }
+
+                if(ElectronicTag.Length < 12)
+                {
+                    return;
                 }
 
                 // Characters 4–7 and 8–11 are parsed as hex. For example, "000000110022" gives
@@ -141,7 +141,7 @@ namespace ParameterMarcoPage.ViewModel
             get 
             {
                 if (null != _basePage)
-                    _basePage.IsOnline("");
+                    return _basePage.IsOnline("");
                 return false;
             }
             set
@@ -163,7 +163,7 @@ namespace ParameterMarcoPage.ViewModel
 
         private static class PropertyName
         {
-            public const string InOnline = "InOnline";
+            public const string InOnline = "IsOnline";
         }
 
         #endregion
