@@ -162,7 +162,7 @@ namespace MelneLor
 
                         }
                         
-                        Task.Delay(33).Wait();
+                        Thread.Sleep(33);
                     }
                     // Runs whether the loop finished, failed or was stopped, clearing the progress
                     // text and re-enabling buttons from the new catalog count and selection.
@@ -229,7 +229,7 @@ namespace MelneLor
                                 FillLogFileDatas(nFileID, byDatasTemp, byDatasTemp.Length);
                             });
                             Dispatcher.BeginInvoke(DispatcherPriority.Send, action);
-                            Task.Delay(33).Wait();
+                            Thread.Sleep(33);
                         }
                     }
                     Action endaction = new Action(() => {
@@ -311,7 +311,7 @@ namespace MelneLor
                             // and not into the bound view model.
                             LogFileInfo tempLogFileInfo = MakeLogFileInfo(nFileID, byDatasTemp, byDatasTemp.Length);
                             LogFileInfo.BuildFromInfo(tempLogFileInfo);
-                            Task.Delay(33).Wait();
+                            Thread.Sleep(33);
                         }
                     }
                     Action endaction = new Action(() => {

@@ -267,8 +267,9 @@ namespace ObsaTix.Control
             // Either colour repaints both shapes with the colour of the current press state.
             if (e.Property.Name == "UnPressedBackgroundColor" || e.Property.Name == "PressedBackgroundColor")
             {
-                led.LedControl.Fill = new SolidColorBrush(led.IsPressed ? led.PressedBackgroundColor : led.UnPressedBackgroundColor);
-                led.LedRectangle.Fill = new SolidColorBrush(led.IsPressed ? led.PressedBackgroundColor : led.UnPressedBackgroundColor);
+                Color fill = led.IsPressed ? led.PressedBackgroundColor : led.UnPressedBackgroundColor;
+                led.LedControl.Fill = new SolidColorBrush(fill);
+                led.LedRectangle.Fill = new SolidColorBrush(fill);
 
             }
             else if (e.Property.Name == "BorderColor")

@@ -443,7 +443,7 @@ namespace ObsaTix.Control
                 // SelectedItem is a KeyValuePair<int, string>, whose text reads "[key, value]".
                 // Splitting at the first comma and dropping the space that follows it and the
                 // trailing "]" gives the value, commas included. For example, "[2, Off]" gives "Off".
-                string[] keyValue = new Regex(",").Split(strItem, 2);
+                string[] keyValue = strItem.Split(new[] { ',' }, 2);
                 string realValue = keyValue[1].Substring(1, keyValue[1].Length - 2);
 
                 var page = Helper.FindVisualParent<PageView>(this);

@@ -282,12 +282,13 @@ namespace ParameterMarcoPage.View
                 try
                 {
                     JsonRW.WriteJsonFile(fileName, fileStr);
-                    MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000249", "保存成功！"));
                 }
                 catch (Exception)
                 {
                     MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000250", "保存失败！"));
+                    return;
                 }
+                MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000249", "保存成功！"));
             }
             else
             {

@@ -204,11 +204,7 @@ namespace ParameterMarcoPage.View
             if (PageView != null)
             {
                 //获取恢复的地址
-                var recoveryAdd= PageView.GetVariableInfo("FP-15");
-
-                if (((CustomModel.Device)PageView.GetFunctionParam("GlobalVariable", "")).Info.ElectronicTag
-                    .Equals("0x000100200101FFFFFFFFFFFF01430001FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF"))
-                    recoveryAdd= PageView.GetVariableInfo("A0-08");
+                var recoveryAdd= RecoveryVariable();
 
                 if (recoveryAdd!=null)
                 {
@@ -232,6 +228,20 @@ namespace ParameterMarcoPage.View
                     Recovery.SelectedIndex = 0;
                 }
             }
+        }
+
+        /// <summary>
+        /// The variable that restores the macros: FP-15, or A0-08 on the device with that
+        /// electronic tag. The list is filled from it and the chosen entry written to it.
+        /// </summary>
+        private ObsaTix.Interface.VariableInfo_Iner RecoveryVariable()
+        {
+            var recoveryAdd= PageView.GetVariableInfo("FP-15");
+
+            if (((CustomModel.Device)PageView.GetFunctionParam("GlobalVariable", "")).Info.ElectronicTag
+                .Equals("0x000100200101FFFFFFFFFFFF01430001FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF"))
+                recoveryAdd= PageView.GetVariableInfo("A0-08");
+            return recoveryAdd;
         }
 
         /// <summary>
@@ -298,12 +308,7 @@ namespace ParameterMarcoPage.View
                 // first.
                 if (id != 0 && MessageBox.Show(des, LanguageHelper.GetStringResource("Txt_StringA000252", "更新参数宏"), MessageBoxButton.OKCancel) == MessageBoxResult.OK && PageView != null)
                 {
-                    // Writes to the variable the list was filled from: FP-15, or A0-08 on the
-                    // device with that electronic tag.
-                    var recoveryAdd= PageView.GetVariableInfo("FP-15");
-                    if (((CustomModel.Device)PageView.GetFunctionParam("GlobalVariable", "")).Info.ElectronicTag
-                        .Equals("0x000100200101FFFFFFFFFFFF01430001FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF"))
-                        recoveryAdd= PageView.GetVariableInfo("A0-08");
+                    var recoveryAdd= RecoveryVariable();
                     if (recoveryAdd!=null)
                     {
                         // WriteVarDl returns false when the write fails; the user is told either

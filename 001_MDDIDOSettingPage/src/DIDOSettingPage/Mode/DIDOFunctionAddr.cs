@@ -163,7 +163,7 @@ namespace DIDOSettingPage.Mode
         public bool GetValue(double functionValue)
         {
             int rd = (int)(long)functionValue;
-            int cmpValue = _diBitCmpValue;
+            int cmpValue = 0;
             // Picks the input or output mask by DIStatus, as FuncAddr picks the address (the shared
             // port reads as input), then applies the same bit test as DigitalFunctionAddr.GetValue.
             if(DIStatus == 1)
@@ -173,6 +173,10 @@ namespace DIDOSettingPage.Mode
             else if (DIStatus == 2)
             {
                 cmpValue = _doBitCmpValue;
+            }
+            else
+            {
+                cmpValue = _diBitCmpValue;
             }
 
             if ((cmpValue & rd) != 0)
