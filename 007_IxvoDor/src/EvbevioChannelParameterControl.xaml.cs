@@ -26,7 +26,7 @@ namespace IxvoDor
         /// Persistence indices currently wanted; entries are strings compared by value, and a
         /// duplicate Add leaves a second copy that one Remove does not clear.
         /// </summary>
-        private ArrayList _selctedPersistenceChannel;
+        private ArrayList _selectedPersistenceChannel;
 
         public EvbevioChannelParameterControl(IChannelParameterControlInterop channelParameterControlInterop)
         {
@@ -34,13 +34,13 @@ namespace IxvoDor
 
             // Collapses the channel-mode row so the combo box stays hidden from the start.
             this.MainGrid.RowDefinitions[0].Height = new GridLength(0);
-            _selctedPersistenceChannel = new ArrayList();
+            _selectedPersistenceChannel = new ArrayList();
 
             this._viewModel = new ControlParameterViewModel(channelParameterControlInterop);
             // Indices "0" and "1" start in the list, matching the leaves that
             // AddPersistenceItemViewModel creates already checked.
-            _selctedPersistenceChannel.Add("0");
-            _selctedPersistenceChannel.Add("1");
+            _selectedPersistenceChannel.Add("0");
+            _selectedPersistenceChannel.Add("1");
 
             this.DataContext = this._viewModel;
         }
@@ -176,9 +176,9 @@ namespace IxvoDor
                         // alone; an index already listed is not added twice.
                         if (item.IsPersistenceLeaf && item.State)
                         {
-                            if (!_selctedPersistenceChannel.Contains(item.PersistenceIndex))
+                            if (!_selectedPersistenceChannel.Contains(item.PersistenceIndex))
                             {
-                                _selctedPersistenceChannel.Add(item.PersistenceIndex);
+                                _selectedPersistenceChannel.Add(item.PersistenceIndex);
                             }
                             // Reapplies the list to every checked persistence group, so checking a
                             // history index in one group checks it in all of them.
@@ -190,7 +190,7 @@ namespace IxvoDor
                         this._viewModel.OnItemUnChecked(item);
                         if (item.IsPersistenceLeaf)
                         {
-                            _selctedPersistenceChannel.Remove(item.PersistenceIndex);
+                            _selectedPersistenceChannel.Remove(item.PersistenceIndex);
                             UpdatePersistenceGroup();
                         }
                     }
@@ -246,7 +246,7 @@ namespace IxvoDor
         {
             if (this._viewModel != null)
             {
-                this._viewModel.UpdatePersistenceGroup(_selctedPersistenceChannel);
+                this._viewModel.UpdatePersistenceGroup(_selectedPersistenceChannel);
             }
         }
     }

@@ -382,15 +382,15 @@ namespace IxvoDor.ViewModel
                 this.AddItemByNo(this.Collection, groupItem);
             }
 
-            var moduleId2 = groupItem.ModuleId;
+            var groupModuleId = groupItem.ModuleId;
             var channelIndices = Regex.Split(channelIndex, "_Persistence");
             if (channelIndices.Length == 2)
             {
-                var groupPersistenceItem = this.FindGroupItemInModule(moduleId2, channelIndices[0]);
+                var groupPersistenceItem = this.FindGroupItemInModule(groupModuleId, channelIndices[0]);
                 if (groupPersistenceItem == null)
                 {
-                    var groupPersistenceName = this._interop.OnGetChannelName(moduleId2, channelIndex);
-                    groupPersistenceItem = new GroupParameterItemViewModel(this._interop, groupItem, moduleId2, groupPersistenceName, channelIndices[0]);
+                    var groupPersistenceName = this._interop.OnGetChannelName(groupModuleId, channelIndex);
+                    groupPersistenceItem = new GroupParameterItemViewModel(this._interop, groupItem, groupModuleId, groupPersistenceName, channelIndices[0]);
                     groupPersistenceItem.IsPersistenceChannelGroup = true;
                     this.AddItemByNo(groupItem.Collection, groupPersistenceItem);
                 }
@@ -448,11 +448,11 @@ namespace IxvoDor.ViewModel
         /// </summary>
         private int GetNumericPrefix(string name)
         {
-            var tmp = name.Split(':').FirstOrDefault();
-            int count;
-            if (int.TryParse(tmp, out count))
+            var prefix = name.Split(':').FirstOrDefault();
+            int number;
+            if (int.TryParse(prefix, out number))
             {
-                return count;
+                return number;
             }
 
             return -1;
@@ -584,8 +584,7 @@ namespace IxvoDor.ViewModel
                 {
                     if (!this._selectedCollection.ContainsKey(moduleId))
                     {
-                        Dictionary<string, LeafParameterItemViewModel> itemDict = new Dictionary<string, LeafParameterItemViewModel>();
-                        this._selectedCollection[moduleId] = itemDict;
+                        this._selectedCollection[moduleId] = new Dictionary<string, LeafParameterItemViewModel>();
                     }
 
                     // FindItemViewModel may return null, and a null entry still counts toward the
@@ -678,8 +677,7 @@ namespace IxvoDor.ViewModel
             IDictionary<string, LeafParameterItemViewModel> itemDict;
             if (!this._selectedCollection.ContainsKey(moduleId))
             {
-                Dictionary<string, LeafParameterItemViewModel> dict = new Dictionary<string, LeafParameterItemViewModel>();
-                this._selectedCollection[moduleId] = dict;
+                this._selectedCollection[moduleId] = new Dictionary<string, LeafParameterItemViewModel>();
             }
 
             itemDict = this._selectedCollection[moduleId];
@@ -783,7 +781,7 @@ namespace IxvoDor.ViewModel
         /// Same walk as the single-argument overload; the list argument is never read and no parent
         /// state is refreshed.
         /// </summary>
-        public void OnGroupItemChecked(GroupParameterItemViewModel groupViewModel, ArrayList selctedPersistenceChannel)
+        public void OnGroupItemChecked(GroupParameterItemViewModel groupViewModel, ArrayList selectedPersistenceChannel)
         {
             if (groupViewModel == null)
             {
@@ -878,24 +876,24 @@ namespace IxvoDor.ViewModel
                 }
                 else
                 {
-                    var flag = true;
+                    var noneChecked = true;
                     foreach (var item in parentItem.Collection)
                     {
                         var leafItem = item as LeafParameterItemViewModel;
                         if (leafItem != null && leafItem.State)
                         {
-                            flag = false;
+                            noneChecked = false;
                             break;
                         }
                         var groupItem = item as GroupParameterItemViewModel;
                         if (groupItem != null && groupItem.State)
                         {
-                            flag = false;
+                            noneChecked = false;
                             break;
                         }
                     }
 
-                    if (flag)
+                    if (noneChecked)
                     {
                         parentItem.State = false;
                     }
@@ -1026,7 +1024,7 @@ namespace IxvoDor.ViewModel
         /// checked, others unchecked, each through the interop; unchecked groups and bit groups are
         /// left untouched.
         /// </summary>
-        public void UpdatePersistenceGroup(ArrayList selctedPersistenceChannel)
+        public void UpdatePersistenceGroup(ArrayList selectedPersistenceChannel)
         {
             foreach (var item in this._collection)
             {
@@ -1039,12 +1037,12 @@ namespace IxvoDor.ViewModel
                             var groupItem = subitem as GroupParameterItemViewModel;
                             if (groupItem.State && groupItem.IsPersistenceChannelGroup)
                             {
-                                foreach (var leafitem in groupItem.Collection)
+                                foreach (var child in groupItem.Collection)
                                 {
-                                    if (leafitem is LeafParameterItemViewModel)
+                                    if (child is LeafParameterItemViewModel)
                                     {
-                                        var leafItem = leafitem as LeafParameterItemViewModel;
-                                        if (selctedPersistenceChannel.IndexOf(leafItem.PersistenceIndex) != -1)
+                                        var leafItem = child as LeafParameterItemViewModel;
+                                        if (selectedPersistenceChannel.IndexOf(leafItem.PersistenceIndex) != -1)
                                         {
                                             if (!leafItem.State)
                                             {

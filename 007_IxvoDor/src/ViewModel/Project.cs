@@ -185,7 +185,7 @@ namespace IxvoDor.ViewModel
         private bool _closeButtonVisible = true;
 
         private bool _isPersistenceLeaf = false;
-        private string _isPersistenceIndex = "";
+        private string _persistenceIndex = "";
         private string _persistenceModuleGuid = "";
         #endregion
 
@@ -193,14 +193,14 @@ namespace IxvoDor.ViewModel
         /// <summary>
         /// The text colour starts black and the item starts unselected and with State false.
         /// </summary>
-        public LeafParameterItemViewModel(Interface1.IChannelParameterControlInterop interop, ViewModelBase parent, string name, string channelIndex, bool clossButtonVisible)
+        public LeafParameterItemViewModel(Interface1.IChannelParameterControlInterop interop, ViewModelBase parent, string name, string channelIndex, bool closeButtonVisible)
             : base(interop, parent, name)
         {
             _channelIndex = channelIndex;
             _state = false;
             _textColor = Colors.Black;
             _isSelected = false;
-            _closeButtonVisible = clossButtonVisible;
+            _closeButtonVisible = closeButtonVisible;
         }
         #endregion
 
@@ -469,8 +469,8 @@ namespace IxvoDor.ViewModel
         }
         public string PersistenceIndex
         {
-            get { return _isPersistenceIndex; }
-            set { _isPersistenceIndex = value; }
+            get { return _persistenceIndex; }
+            set { _persistenceIndex = value; }
         }
         #endregion
     }
@@ -610,15 +610,15 @@ namespace IxvoDor.ViewModel
             }
             // The parent is either the controller or another group; whichever cast succeeds
             // handles detaching this group.
-            ControlParameterViewModel parent1 = this.Parent as ControlParameterViewModel;
-            if (parent1 != null)
+            ControlParameterViewModel parentController = this.Parent as ControlParameterViewModel;
+            if (parentController != null)
             {
-                parent1.RemoveItemViewModel(this);
+                parentController.RemoveItemViewModel(this);
             }
-            GroupParameterItemViewModel parent2 = this.Parent as GroupParameterItemViewModel;
-            if (parent2 != null)
+            GroupParameterItemViewModel parentGroup = this.Parent as GroupParameterItemViewModel;
+            if (parentGroup != null)
             {
-                parent2.RemoveGroup(this.GroupId);
+                parentGroup.RemoveGroup(this.GroupId);
             }
 
             // Cleared last, after the parent has detached this group.
