@@ -13,7 +13,7 @@ namespace JsonFilePersister
     {
         public static ModuleInfo Read(string filePath)
         {
-            ModuleInfo device = null;
+            ModuleInfo moduleInfo = null;
             try
             {
                 using (TextReader tr = new StreamReader(filePath))
@@ -22,9 +22,9 @@ namespace JsonFilePersister
                     // The text is parsed twice, once for the null check and once for the
                     // assignment, so large files cost double; a JSON literal null leaves the
                     // result null.
-                    if((ModuleInfo)Helper.DeserializeJsonString<ModuleInfo>(json) != null)
+                    if (Helper.DeserializeJsonString<ModuleInfo>(json) != null)
                     {
-                        device = (ModuleInfo)Helper.DeserializeJsonString<ModuleInfo>(json);
+                        moduleInfo = (ModuleInfo)Helper.DeserializeJsonString<ModuleInfo>(json);
                     }
                 }
             }
@@ -32,7 +32,7 @@ namespace JsonFilePersister
             {
                 Console.WriteLine(e.Message);
             }
-            return device;
+            return moduleInfo;
         }
 
         /// <summary>
@@ -41,21 +41,21 @@ namespace JsonFilePersister
         /// </summary>
         public static Response ReadReceived(string filePath)
         {
-            Response reposeObj = null;
+            Response response = null;
             try
             {
                 using (TextReader tr = new StreamReader(filePath))
                 {
                     var json = tr.ReadToEnd().Replace('\n', ' ').Replace('\r', ' ');
 
-                    reposeObj = (Response)Helper.DeserializeJsonString<Response>(json);
+                    response = (Response)Helper.DeserializeJsonString<Response>(json);
                 }
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
             }
-            return reposeObj;
+            return response;
         }
 
         /// <summary>
