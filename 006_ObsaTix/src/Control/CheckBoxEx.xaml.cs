@@ -27,8 +27,8 @@ namespace ObsaTix.Control
         /// </summary>
         public int FiveSegmentRelevantBit
         {
-            get { return _BitValue; }
-            set { _BitValue = value; }
+            get { return _relevantBit; }
+            set { _relevantBit = value; }
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace ObsaTix.Control
             get { return _isFiveSetmentMode; }
             set { _isFiveSetmentMode = value; }
         }
-        private int _BitValue = -1;
+        private int _relevantBit = -1;
         private bool _isFiveSetmentMode = false;
        
         /// <summary>
@@ -66,19 +66,19 @@ namespace ObsaTix.Control
                 }
                 // With no bit selected any non-zero value checks the box; a non-numeric value
                 // throws and is only logged, leaving the box unchanged.
-                if (_BitValue == -1)
+                if (_relevantBit == -1)
                 {
-                    bIsChecked = Convert.ToInt32(value) != 0 ? true : false;
+                    bIsChecked = Convert.ToInt32(value) != 0;
                     CheckBoxEx_.IsChecked = bIsChecked;
 
 
                 }
                 else
                 {
-                    // FiveSegmentRelevantBit and _BitValue are the same field, so this branch
+                    // FiveSegmentRelevantBit reads _relevantBit, so this branch
                     // always has a bit index other than -1.
                     int iBitVal = GetBitValue(value, FiveSegmentRelevantBit);
-                    bIsChecked = iBitVal != 0 ? true : false;
+                    bIsChecked = iBitVal != 0;
                     CheckBoxEx_.IsChecked = bIsChecked;
                 }
             }
@@ -163,13 +163,13 @@ namespace ObsaTix.Control
                 // 10 by the hex parse, while "305" with bit 1 gives 0.
                 if (IsFiveSetmentMode && bit != -1)
                 {
-                    int lenth = varValue.Length;
+                    int length = varValue.Length;
                     if (varValue.Contains("0x"))
                     {//十六进制
                         // A position that falls on the "0x" prefix still passes this check, so its
                         // character goes to the hex parse, which throws and ends in a result of 0.
-                        int pos = lenth - bit - 1;
-                        if (pos >= 0 && pos < lenth)
+                        int pos = length - bit - 1;
+                        if (pos >= 0 && pos < length)
                         {
 
                             char sigNum = varValue[pos];
@@ -180,9 +180,9 @@ namespace ObsaTix.Control
                     else
                     {
                         //十进制
-                        lenth = varValue.Length;
-                        var pos = lenth - bit - 1;
-                        if (pos >= 0 && pos < lenth)
+                        length = varValue.Length;
+                        var pos = length - bit - 1;
+                        if (pos >= 0 && pos < length)
                         {
                             // Subtracting '0' turns a decimal digit character into its value.
                             return varValue[pos] - 48;
@@ -192,18 +192,18 @@ namespace ObsaTix.Control
                 //实际寄存器值
                 else
                 {
-                    int lenth = varValue.Length;
+                    int length = varValue.Length;
                     if (varValue.Contains("0x"))
                     {//十六进制转2进制
                         // Hex text is rewritten in binary so the bit index counts binary digits:
                         // "0x6" becomes "110", bit 1 gives 1.
                         varValue = Convert.ToString(Convert.ToInt32(varValue, 16), 2);
-                        lenth = varValue.Length;
+                        length = varValue.Length;
                     }
                     // Plain text is taken as already binary digits; a bit beyond its length gives
                     // 0.
-                    var pos = lenth - bit - 1;
-                    if (pos >= 0 && pos < lenth)
+                    var pos = length - bit - 1;
+                    if (pos >= 0 && pos < length)
                     {
                         return varValue[pos] - 48;
                     }
@@ -345,19 +345,19 @@ namespace ObsaTix.Control
                 //实际寄存器
                 else
                 {
-                    int lenthH;
+                    int width;
                     int index;
-                    int index1;
+                    int padding;
                     if (OldStrValue.Contains("0x"))
                     {
-                        lenthH = OldStrValue.Length;
+                        width = OldStrValue.Length;
                         // Binary width must cover at least the hex digits times one and the target
                         // bit, so padding keeps leading zeros that the binary conversion would
                         // drop.
-                        lenthH = lenthH -2; 
-                        if (lenthH <= bit)
+                        width = width -2; 
+                        if (width <= bit)
                         {
-                            lenthH = bit+1;
+                            width = bit+1;
                         }
 
                         
@@ -365,7 +365,7 @@ namespace ObsaTix.Control
                         isNum = true;
                         // Example: "0x4" gives "100"; padded to bit+1 when the bit is higher so
                         // the loop below reaches it.
-                        OldStrValue = OldStrValue.PadLeft(lenthH, '0');
+                        OldStrValue = OldStrValue.PadLeft(width, '0');
 
                     }
                     index = 0;
@@ -381,11 +381,11 @@ namespace ObsaTix.Control
                         }
                         index++;
                     }
-                    index1 = 0;
-                    while (OldStrValue.Length - 1 + index1 < bit)
+                    padding = 0;
+                    while (OldStrValue.Length - 1 + padding < bit)
                     {
-                        index1++;
-                        if (OldStrValue.Length - 1 + index1 == bit)
+                        padding++;
+                        if (OldStrValue.Length - 1 + padding == bit)
                         {
                             strTempValue += value.ToString();
                         }

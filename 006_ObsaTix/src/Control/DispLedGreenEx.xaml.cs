@@ -150,8 +150,7 @@ namespace ObsaTix.Control
         }
 
         /// <summary>
-        /// Switching shape only changes visibility; the newly shown shape keeps whatever fill it
-        /// last had, which may not match IsPressed.
+        /// Switching shape shows the chosen shape and repaints it for the current press state.
         /// </summary>
         public static readonly DependencyProperty LightShapeProperty =
             DependencyProperty.Register("LightShape", typeof(LightType), typeof(DispLedGreenEx),

@@ -55,23 +55,23 @@ namespace ObsaTix.Control
             }
         }
 
-        private Thickness _thickness = new Thickness(0, 0, 0, 0);
+        private Thickness _textMargin = new Thickness(0, 0, 0, 0);
 
         /// <summary>
         /// Get or set the margin of the text labels
         /// </summary>
         public Thickness TextMargin
         {
-            get => _thickness;
+            get => _textMargin;
 
             set
             {
-                _thickness = value;
+                _textMargin = value;
                 // All four labels get the margin, so switching sides later keeps it.
-                LabelLeft.Margin = _thickness;
-                LabelRight.Margin = _thickness;
-                LabelBottom.Margin = _thickness;
-                LabelTop.Margin = _thickness;
+                LabelLeft.Margin = _textMargin;
+                LabelRight.Margin = _textMargin;
+                LabelBottom.Margin = _textMargin;
+                LabelTop.Margin = _textMargin;
             }
         }
 
@@ -179,7 +179,7 @@ namespace ObsaTix.Control
             else if (textDirection == TextDirection.Left)
             {
                 LabelLeft.Visibility = Visibility.Visible;
-                LabelLeft.Margin = _thickness;
+                LabelLeft.Margin = _textMargin;
                 LabelTop.Visibility = Visibility.Hidden;
                 LabelRight.Visibility = Visibility.Hidden;
                 LabelBottom.Visibility = Visibility.Hidden;
@@ -188,7 +188,7 @@ namespace ObsaTix.Control
             else if (textDirection == TextDirection.Right)
             {
                 LabelRight.Visibility = Visibility.Visible;
-                LabelRight.Margin = _thickness;
+                LabelRight.Margin = _textMargin;
                 LabelLeft.Visibility = Visibility.Hidden;
                 LabelTop.Visibility = Visibility.Hidden;
                 LabelBottom.Visibility = Visibility.Hidden;
@@ -197,7 +197,7 @@ namespace ObsaTix.Control
             else if (textDirection == TextDirection.Top)
             {
                 LabelTop.Visibility = Visibility.Visible;
-                LabelTop.Margin = _thickness;
+                LabelTop.Margin = _textMargin;
                 LabelLeft.Visibility = Visibility.Hidden;
                 LabelRight.Visibility = Visibility.Hidden;
                 LabelBottom.Visibility = Visibility.Hidden;
@@ -206,7 +206,7 @@ namespace ObsaTix.Control
             else if (textDirection == TextDirection.Bottom)
             {
                 LabelBottom.Visibility = Visibility.Visible;
-                LabelBottom.Margin = _thickness;
+                LabelBottom.Margin = _textMargin;
                 LabelTop.Visibility = Visibility.Hidden;
                 LabelRight.Visibility = Visibility.Hidden;
                 LabelLeft.Visibility = Visibility.Hidden;
@@ -429,8 +429,8 @@ namespace ObsaTix.Control
                 string value = varValue.Value;
                 // In five-segment mode an option's text begins with its digit value followed by
                 // '['. That leading number is what gets written into the digit.
-                int a = value.IndexOf('[');
-                SetBitValue(int.Parse(value.Substring(0, a)), FiveSegmentRelevantBit);
+                int bracket = value.IndexOf('[');
+                SetBitValue(int.Parse(value.Substring(0, bracket)), FiveSegmentRelevantBit);
                 return;
             }
             string strItem = null;
@@ -512,8 +512,8 @@ namespace ObsaTix.Control
         {
             foreach (KeyValuePair<int, string> keyValuePair in ComboBoxDataDic)
             {
-                var v = keyValuePair.Value;
-                if (v.Substring(0, v.IndexOf('[')) == value)
+                var text = keyValuePair.Value;
+                if (text.Substring(0, text.IndexOf('[')) == value)
                     return keyValuePair.Key;
             }
 
@@ -534,13 +534,13 @@ namespace ObsaTix.Control
         /// -1 is the whole-value mode. Any value of 0 or more is the digit position counted from
         /// the right.
         /// </summary>
-        private int _BitValue = -1;
+        private int _relevantBit = -1;
         public int FiveSegmentRelevantBit
         {
-            get { return _BitValue; }
+            get { return _relevantBit; }
             set
             {
-                _BitValue = value;
+                _relevantBit = value;
             }
         }
 
@@ -566,8 +566,7 @@ namespace ObsaTix.Control
             // A digit position past the end of the segment list leaves the options unchanged.
             if (FiveSegmentRelevantBit >= list.Count) return;
 
-            IList<string> listVariable = new List<string>();
-            listVariable = list[FiveSegmentRelevantBit].Value;
+            IList<string> listVariable = list[FiveSegmentRelevantBit].Value;
             int indexKey = 0;
 
             if (listVariable != null && listVariable.Count > 0)
@@ -584,11 +583,11 @@ namespace ObsaTix.Control
                 }
                 if (bSameData) return;
 
-                var v = new Dictionary<int, string>();
+                var options = new Dictionary<int, string>();
 
-                for (int i = 0; i < listVariable.Count; i++) v.Add(i, listVariable[i]);
+                for (int i = 0; i < listVariable.Count; i++) options.Add(i, listVariable[i]);
 
-                this.ComboBoxDataDic = v;
+                this.ComboBoxDataDic = options;
             }
 
             if (ComboBoxDataDic != null)
@@ -660,15 +659,15 @@ namespace ObsaTix.Control
                             }
                             index = index + 1;
                         }
-                        int exlen = 0; // add none value length
+                        int padding = 0;
                         // Length - 3 is the position of the highest existing hex digit. When the
                         // target lies beyond it, zeros are added and the value lands exactly at
                         // bit. For example, "0x1A" with bit 3 and value 5 becomes "0x501A".
-                        while (sCurVarValue.Length - 3 + exlen < bit)
+                        while (sCurVarValue.Length - 3 + padding < bit)
                         {
-                            exlen = exlen + 1;
+                            padding = padding + 1;
 
-                            if (sCurVarValue.Length - 3 + exlen == bit)
+                            if (sCurVarValue.Length - 3 + padding == bit)
                             {
                                 newVarValue += Convert.ToString(value, 16);
                             }
@@ -701,13 +700,13 @@ namespace ObsaTix.Control
                             }
                             index = index + 1;
                         }
-                        int exlen = 0; // add none value length
+                        int padding = 0;
                         // Length - 1 is the highest existing decimal position. For example, "123"
                         // with bit 4 and value 7 becomes "70123", and with bit 1 it becomes "173".
-                        while (sCurVarValue.Length - 1 + exlen < bit)
+                        while (sCurVarValue.Length - 1 + padding < bit)
                         {
-                            exlen = exlen + 1;
-                            if (sCurVarValue.Length - 1 + exlen == bit)
+                            padding = padding + 1;
+                            if (sCurVarValue.Length - 1 + padding == bit)
                             {
                                 newVarValue += value.ToString();
                             }
@@ -753,11 +752,11 @@ namespace ObsaTix.Control
                         }
                         index = index + 1;
                     }
-                    int exlen = 0; // add none value length
-                    while (sCurVarValue.Length - 1 + exlen < bit)
+                    int padding = 0;
+                    while (sCurVarValue.Length - 1 + padding < bit)
                     {
-                        exlen = exlen + 1;
-                        if (sCurVarValue.Length - 1 + exlen == bit)
+                        padding = padding + 1;
+                        if (sCurVarValue.Length - 1 + padding == bit)
                         {
                             newVarValue += value.ToString();
                         }
@@ -800,9 +799,7 @@ namespace ObsaTix.Control
         {
             try
             {
-                int strlen, val;
-                char chr;
-                int outint;
+                int strlen, pos;
                 if (IsFiveSetmentMode)
                 {
                     strlen = varValue.Length;
@@ -810,24 +807,21 @@ namespace ObsaTix.Control
                     {
                         // In hex the position is counted from the end of the string, so bit 0 is
                         // the last hex digit.
-                        val = strlen - bit - 1;
-                        if (val >= 0 && val < strlen)
+                        pos = strlen - bit - 1;
+                        if (pos >= 0 && pos < strlen)
                         {
-                            chr = varValue[val];
-                            outint = Convert.ToInt32(chr.ToString(), 16);
-                            return outint;
+                            return Convert.ToInt32(varValue[pos].ToString(), 16);
                         }
 
                         return 0;
                     }
                     strlen = varValue.Length;
-                    val = strlen - bit - 1;
-                    if (val >= 0 && val < strlen)
+                    pos = strlen - bit - 1;
+                    if (pos >= 0 && pos < strlen)
                     {
                         // Subtracting 48, the code of '0', turns a decimal digit character into
                         // its value.
-                        outint = varValue[val] - 48;
-                        return outint;
+                        return varValue[pos] - 48;
                     }
                     return 0;
                 }
@@ -841,11 +835,10 @@ namespace ObsaTix.Control
                         varValue = Convert.ToString(Convert.ToInt32(varValue, 16), 2);
                         len = varValue.Length;
                     }
-                    int val2 = len - bit - 1;
-                    if (val2 >= 0 && val2 < len)
+                    pos = len - bit - 1;
+                    if (pos >= 0 && pos < len)
                     {
-                        outint = varValue[val2] - 48;
-                        return outint;
+                        return varValue[pos] - 48;
                     }
                     return 0;
                 }

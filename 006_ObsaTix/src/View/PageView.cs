@@ -48,7 +48,7 @@ namespace ObsaTix.View
         {
             string decimalAddr = ConvertToDecimalAddr(address);
             IList<string> list = new List<string>();
-            if (Interop != null && Interop != null)
+            if (Interop != null)
             {
                 list = Interop.GetVariableOptionCollection(strGuid, decimalAddr);
             }
@@ -144,8 +144,7 @@ namespace ObsaTix.View
         {
             if (Interop != null)
             {
-                var userControl = Interop.PopupWindow(this, pageName, title, strNamespace);
-                return userControl;
+                return Interop.PopupWindow(this, pageName, title, strNamespace);
             }
             return null;
         }
@@ -218,9 +217,9 @@ namespace ObsaTix.View
             {
                 listIds.AddRange(ChildView.GetBindingVariableIdCollection());
             }
-            foreach (var collection in _collection)
+            foreach (var id in _collection)
             {
-                listIds.Add(collection);
+                listIds.Add(id);
             }
             return listIds;
         }
@@ -261,11 +260,11 @@ namespace ObsaTix.View
             int pageIndex = 0;
             // pageIndex stays 0 for every id, and the values read back are discarded. The call
             // serves only to trigger the host reads.
-            foreach (var list in _collection)
+            foreach (var id in _collection)
             {
                 // Interop is not checked here, so calling this without a host throws once the
                 // collection is not empty.
-                Interop.ReadVarStr(strGuid, list, pageIndex);
+                Interop.ReadVarStr(strGuid, id, pageIndex);
             }
         }
         /// <summary>
@@ -317,7 +316,6 @@ namespace ObsaTix.View
                     if (control.VariableId != string.Empty && Interop != null)
                     {
                         var variableId = control.VariableId;
-                        var partName = control.Perunit;
 
                         var value = Interop.GetVarStr(strGuid, variableId);
                         //格式化数据
@@ -479,7 +477,7 @@ namespace ObsaTix.View
             // This keeps the type name from the first ".View" onward, dropping its leading dot.
             // Example: "ObsaTix.View.Main" gives "View.Main". A name without ".View" is kept
             // whole.
-            Func<string, string> exec = (x) =>
+            Func<string, string> viewNamespace = (x) =>
             {
                 int index = x.IndexOf(".View");
                 if (-1 != index)
@@ -488,31 +486,31 @@ namespace ObsaTix.View
                 }
                 return x;
             };
-            UpdateLanguage(this, exec(codeNamespace));
+            UpdateLanguage(this, viewNamespace(codeNamespace));
             if (ChildView != null)
             {
                 codeNamespace = ChildView.ToString();
-                UpdateLanguage(ChildView, exec(codeNamespace));
+                UpdateLanguage(ChildView, viewNamespace(codeNamespace));
             }
             if (PopUpView != null)
             {
                 codeNamespace = PopUpView.ToString();
-                UpdateLanguage(PopUpView, exec(codeNamespace));
+                UpdateLanguage(PopUpView, viewNamespace(codeNamespace));
             }
             if (ChildPageDictionary != null)
             {
                 Dictionary<string, string> result = new Dictionary<string, string>();
                 // The prefix comes from the last of the page, child or pop-up names set above, so
                 // it depends on which views exist.
-                string temp = exec(codeNamespace);
+                string key = viewNamespace(codeNamespace);
                 foreach (var item in ChildPageDictionary)
                 {
-                    // temp builds on its own value on each pass, so later keys carry every earlier
+                    // key builds on its own value on each pass, so later keys carry every earlier
                     // key in their path. Example: keys A, B give "p.A", then "p.A.B".
-                    temp = string.Format("{0}.{1}", temp, item.Key);
-                    string text = Translate(temp);
+                    key = string.Format("{0}.{1}", key, item.Key);
+                    string text = Translate(key);
                     // When the key translates to itself, the old text is kept.
-                    result.Add(item.Key, temp == text ? item.Value : text);
+                    result.Add(item.Key, key == text ? item.Value : text);
                 }
                 ChildPageDictionary = result;
             }
@@ -761,7 +759,7 @@ namespace ObsaTix.View
         {
             HashSet<Tuple<string, string>> result = new HashSet<Tuple<string, string>>();
 
-            Func<string, string, string> exec = (name, text) =>
+            Func<string, string, string> addText = (name, text) =>
              {
                  // Only text with at least one CJK ideograph is collected, and the single "一" is
                  // skipped. The key is the name, or the text itself when there is no name.
@@ -843,11 +841,11 @@ namespace ObsaTix.View
                     text = control.ButtonPressedText;
                     // Pressed text is keyed with the suffix _0 and unpressed text with _1.
                     // UpdateLanguage uses the same suffixes.
-                    exec(name + "_0", text);
+                    addText(name + "_0", text);
 
                     text = control.ButtonUnPressedText;
-                    exec(name + "_1", text);
-                    // continue skips the shared exec at the loop end, because the two texts have
+                    addText(name + "_1", text);
+                    // continue skips the shared addText at the loop end, because the two texts have
                     // been added already. DataGrid, TabControl and the FuncCode combos do the
                     // same.
                     continue;
@@ -888,7 +886,7 @@ namespace ObsaTix.View
                         {
                             // The tooltip text is its own key, matching the nameSpace + "." +
                             // ToolTipMessage key in UpdateLanguage.
-                            exec(control.ToolTipMessage, control.ToolTipMessage);
+                            addText(control.ToolTipMessage, control.ToolTipMessage);
                         }
                     }
                 }
@@ -972,14 +970,14 @@ namespace ObsaTix.View
                                 // The index counts every column, including columns that are
                                 // skipped, so keys match UpdateLanguage position by position.
                                 name = string.Format("{0}_{1}", string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(',', '_') : control.Name, index);
-                                exec(name, text);
+                                addText(name, text);
                             }
                             else if (column is DataGridTemplateColumn)
                             {
                                 var dataColumn = column as DataGridTemplateColumn;
                                 text = dataColumn.Header as string;
                                 name = string.Format("{0}_{1}", string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(',', '_') : control.Name, index);
-                                exec(name, text);
+                                addText(name, text);
                             }
                             index++;
                         }
@@ -998,15 +996,15 @@ namespace ObsaTix.View
                             {
                                 var tabitem = item as TabItem;
                                 text = tabitem.Header as string;
-                                string temp = tabitem.Name;
-                                if (string.IsNullOrEmpty(temp))
+                                string prefix = tabitem.Name;
+                                if (string.IsNullOrEmpty(prefix))
                                 {
                                     // A tab item without a name uses the TabControl name. Here
                                     // there is no Margin fallback.
-                                    temp = control.Name;
+                                    prefix = control.Name;
                                 }
-                                name = string.Format("{0}_{1}", temp, index.ToString());
-                                exec(name, text);
+                                name = string.Format("{0}_{1}", prefix, index.ToString());
+                                addText(name, text);
                             }
                             index++;
                         }
@@ -1019,10 +1017,10 @@ namespace ObsaTix.View
                     if (control != null)
                     {
                         var index = 0;
-                        string temp = control.Name;
-                        if (string.IsNullOrEmpty(temp))
+                        string prefix = control.Name;
+                        if (string.IsNullOrEmpty(prefix))
                         {
-                            temp = control.Margin.ToString().Replace(",", "_");
+                            prefix = control.Margin.ToString().Replace(",", "_");
                         }
                         foreach (var item in control.Items)
                         {
@@ -1031,9 +1029,9 @@ namespace ObsaTix.View
                                 var comboitem = item as ComboBoxItem;
                                 if (comboitem != null)
                                 {
-                                    name = string.Format("{0}_{1}", temp, index.ToString());
+                                    name = string.Format("{0}_{1}", prefix, index.ToString());
                                     text = comboitem.Content as string;
-                                    exec(name, text);
+                                    addText(name, text);
                                 }
                             }
                             index++;
@@ -1056,18 +1054,14 @@ namespace ObsaTix.View
                             }
                             if (control.ComboBoxDataDic != null)
                             {
-                                var json = control.ComboBoxDataDic;
-                                if (json != null)
+                                foreach (var item in control.ComboBoxDataDic)
                                 {
-                                    foreach (var item in json)
-                                    {
-                                        // name builds on its own value on each pass, so each key
-                                        // carries all earlier keys. UpdateLanguage builds keys the
-                                        // same way, so the two match.
-                                        name = string.Format("{0}_{1}", name, item.Key.ToString());
-                                        text = item.Value;
-                                        exec(name, text);
-                                    }
+                                    // name builds on its own value on each pass, so each key
+                                    // carries all earlier keys. UpdateLanguage builds keys the
+                                    // same way, so the two match.
+                                    name = string.Format("{0}_{1}", name, item.Key.ToString());
+                                    text = item.Value;
+                                    addText(name, text);
                                 }
                             }
                         }
@@ -1088,15 +1082,11 @@ namespace ObsaTix.View
                             }
                             if (control.ComboBoxDataDic != null)
                             {
-                                var json = control.ComboBoxDataDic;
-                                if (json != null)
+                                foreach (var item in control.ComboBoxDataDic)
                                 {
-                                    foreach (var item in json)
-                                    {
-                                        name = string.Format("{0}_{1}", name, item.Key.ToString());
-                                        text = item.Value;
-                                        exec(name, text);
-                                    }
+                                    name = string.Format("{0}_{1}", name, item.Key.ToString());
+                                    text = item.Value;
+                                    addText(name, text);
                                 }
                             }
                         }
@@ -1120,7 +1110,7 @@ namespace ObsaTix.View
                         }
                     }
                 }
-                exec(name, text);
+                addText(name, text);
             }
             return result;
         }
@@ -1133,15 +1123,15 @@ namespace ObsaTix.View
         {
             // This returns an empty string when there is no original text or no real translation,
             // so callers can keep the current text.
-            Func<string, string, string, string> exec = (name, original, margin) =>
+            Func<string, string, string, string> translateKey = (name, original, margin) =>
               {
                   if (!string.IsNullOrEmpty(original))
                   {
                       // Keys are the namespace, a dot, then the name, or the Margin when the name
                       // is empty. TabControl and ComboBox pass an empty Margin.
-                      string strings = nameSpace + "." + (string.IsNullOrEmpty(name) ? margin : name);
-                      var text = Translate(strings);
-                      if (!string.IsNullOrEmpty(text) && text != strings)
+                      string key = nameSpace + "." + (string.IsNullOrEmpty(name) ? margin : name);
+                      var text = Translate(key);
+                      if (!string.IsNullOrEmpty(text) && text != key)
                       {
                           return text;
                       }
@@ -1154,7 +1144,7 @@ namespace ObsaTix.View
                 if (child is Label)
                 {
                     var control = child as Label;
-                    var text = exec(control.Name, control.Content as string, control.Margin.ToString().Replace(',', '_'));
+                    var text = translateKey(control.Name, control.Content as string, control.Margin.ToString().Replace(',', '_'));
                     if (!string.IsNullOrEmpty(text))
                     {
                         control.Content = text;
@@ -1168,7 +1158,7 @@ namespace ObsaTix.View
                     {
                         original = control.Content as string;
                     }
-                    var text = exec(control.Name, original, control.Margin.ToString().Replace(",", "_"));
+                    var text = translateKey(control.Name, original, control.Margin.ToString().Replace(",", "_"));
                     if (!string.IsNullOrEmpty(text))
                     {
                         control.Content = text;
@@ -1179,9 +1169,9 @@ namespace ObsaTix.View
                     var control = child as TextBlock;
                     if (!string.IsNullOrEmpty(control.Text))
                     {
-                        var smodelName = nameSpace + "." + (string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(",", "_") : control.Name);
-                        var text = Translate(smodelName);
-                        if (!string.IsNullOrEmpty(text) && text != smodelName)
+                        var key = nameSpace + "." + (string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(",", "_") : control.Name);
+                        var text = Translate(key);
+                        if (!string.IsNullOrEmpty(text) && text != key)
                         {
                             control.Text = text;
                         }
@@ -1192,9 +1182,9 @@ namespace ObsaTix.View
                     var control = child as CheckBox;
                     if (!string.IsNullOrEmpty(control.Content as string))
                     {
-                        var smodelName = nameSpace + "." + (string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(",", "_") : control.Name);
-                        var text = Translate(smodelName);
-                        if (!string.IsNullOrEmpty(text) && text != smodelName)
+                        var key = nameSpace + "." + (string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(",", "_") : control.Name);
+                        var text = Translate(key);
+                        if (!string.IsNullOrEmpty(text) && text != key)
                         {
                             control.Content = text;
                         }
@@ -1205,9 +1195,9 @@ namespace ObsaTix.View
                     var control = child as Button;
                     if (!string.IsNullOrEmpty(control.Content as string))
                     {
-                        var smodelName = nameSpace + "." + (string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(",", "_") : control.Name);
-                        var text = Translate(smodelName);
-                        if (!string.IsNullOrEmpty(text) && text != smodelName)
+                        var key = nameSpace + "." + (string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(",", "_") : control.Name);
+                        var text = Translate(key);
+                        if (!string.IsNullOrEmpty(text) && text != key)
                         {
                             control.Content = text;
                         }
@@ -1219,18 +1209,18 @@ namespace ObsaTix.View
                     var name = string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(",", "_") : control.Name;
                     if (!string.IsNullOrEmpty(control.ButtonPressedText))
                     {
-                        var smodelName = nameSpace + "." + name + "_0";
-                        var text = Translate(smodelName);
-                        if (!string.IsNullOrEmpty(text) && text != smodelName)
+                        var key = nameSpace + "." + name + "_0";
+                        var text = Translate(key);
+                        if (!string.IsNullOrEmpty(text) && text != key)
                         {
                             control.ButtonPressedText = text;
                         }
                     }
                     if (!string.IsNullOrEmpty(control.ButtonUnPressedText))
                     {
-                        var smodelName = nameSpace + "." + name + "_1";
-                        var text = Translate(smodelName);
-                        if (!string.IsNullOrEmpty(text) && text != smodelName)
+                        var key = nameSpace + "." + name + "_1";
+                        var text = Translate(key);
+                        if (!string.IsNullOrEmpty(text) && text != key)
                         {
                             control.ButtonUnPressedText = text;
                         }
@@ -1241,9 +1231,9 @@ namespace ObsaTix.View
                     var control = child as ButtonFiveSegment;
                     if (!string.IsNullOrEmpty(control.ButtonText))
                     {
-                        var smodelName = nameSpace + "." + (string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(",", "_") : control.Name);
-                        var text = Translate(smodelName);
-                        if (!string.IsNullOrEmpty(text) && text != smodelName)
+                        var key = nameSpace + "." + (string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(",", "_") : control.Name);
+                        var text = Translate(key);
+                        if (!string.IsNullOrEmpty(text) && text != key)
                         {
                             control.ButtonText = text;
                         }
@@ -1252,7 +1242,7 @@ namespace ObsaTix.View
                 else if (child is ButtonGotoPage)
                 {
                     var control = child as ButtonGotoPage;
-                    var text = exec(control.Name, control.ToolTipMessage, control.Margin.ToString().Replace(",", "_"));
+                    var text = translateKey(control.Name, control.ToolTipMessage, control.Margin.ToString().Replace(",", "_"));
                     if (!string.IsNullOrEmpty(text))
                     {
                         control.ToolTipMessage = text;
@@ -1263,9 +1253,9 @@ namespace ObsaTix.View
                     var control = child as ButtonGotoPageAuto;
                     if (!string.IsNullOrEmpty(control.GotoPageContent))
                     {
-                        var smodelName = nameSpace + "." + (string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(",", "_") : control.Name);
-                        var text = Translate(smodelName);
-                        if (!string.IsNullOrEmpty(text) && text != smodelName)
+                        var key = nameSpace + "." + (string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(",", "_") : control.Name);
+                        var text = Translate(key);
+                        if (!string.IsNullOrEmpty(text) && text != key)
                         {
                             control.GotoPageContent = text;
                         }
@@ -1274,9 +1264,9 @@ namespace ObsaTix.View
                     {
                         // The tooltip key uses its own text, not the control name, to match
                         // GetPageStaticText.
-                        var smodelName = nameSpace + "." + control.ToolTipMessage;
-                        var text = Translate(smodelName);
-                        if (!string.IsNullOrEmpty(text) && text != smodelName)
+                        var key = nameSpace + "." + control.ToolTipMessage;
+                        var text = Translate(key);
+                        if (!string.IsNullOrEmpty(text) && text != key)
                         {
                             control.ToolTipMessage = text;
                         }
@@ -1285,7 +1275,7 @@ namespace ObsaTix.View
                 else if (child is ButtonSetBLinkerEx)
                 {
                     var control = child as ButtonSetBLinkerEx;
-                    var text = exec(control.Name, control.TextContent, control.Margin.ToString().Replace(",", "_"));
+                    var text = translateKey(control.Name, control.TextContent, control.Margin.ToString().Replace(",", "_"));
                     if (!string.IsNullOrEmpty(text))
                     {
                         control.TextContent = text;
@@ -1294,7 +1284,7 @@ namespace ObsaTix.View
                 else if (child is ButtonSetKLinkerEx)
                 {
                     var control = child as ButtonSetKLinkerEx;
-                    var text = exec(control.Name, control.TextContent, control.Margin.ToString().Replace(",", "_"));
+                    var text = translateKey(control.Name, control.TextContent, control.Margin.ToString().Replace(",", "_"));
                     if (!string.IsNullOrEmpty(text))
                     {
                         control.TextContent = text;
@@ -1303,7 +1293,7 @@ namespace ObsaTix.View
                 else if (child is ButtonPopWindow)
                 {
                     var control = child as ButtonPopWindow;
-                    var text = exec(control.Name, control.Title, control.Margin.ToString().Replace(",", "_"));
+                    var text = translateKey(control.Name, control.Title, control.Margin.ToString().Replace(",", "_"));
                     if (!string.IsNullOrEmpty(text))
                     {
                         control.Title = text;
@@ -1312,7 +1302,7 @@ namespace ObsaTix.View
                 else if (child is OutputBLinkerButtonEx)
                 {
                     var control = child as OutputBLinkerButtonEx;
-                    var text = exec(control.Name, control.TextContent, control.Margin.ToString().Replace(",", "_"));
+                    var text = translateKey(control.Name, control.TextContent, control.Margin.ToString().Replace(",", "_"));
                     if (!string.IsNullOrEmpty(text))
                     {
                         control.TextContent = text;
@@ -1321,7 +1311,7 @@ namespace ObsaTix.View
                 else if (child is OutputKLinkerButtonEx)
                 {
                     var control = child as OutputKLinkerButtonEx;
-                    var text = exec(control.Name, control.TextContent, control.Margin.ToString().Replace(",", "_"));
+                    var text = translateKey(control.Name, control.TextContent, control.Margin.ToString().Replace(",", "_"));
                     if (!string.IsNullOrEmpty(text))
                     {
                         control.TextContent = text;
@@ -1340,9 +1330,9 @@ namespace ObsaTix.View
                                 var dataColumn = column as DataGridTextColumn;
                                 if (!string.IsNullOrEmpty(dataColumn.Header as string))
                                 {
-                                    var smodelName = nameSpace + "." + (string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(",", "_") : control.Name) + "_" + index;
-                                    var text = Translate(smodelName);
-                                    if (!string.IsNullOrEmpty(text) && text != smodelName)
+                                    var key = nameSpace + "." + (string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(",", "_") : control.Name) + "_" + index;
+                                    var text = Translate(key);
+                                    if (!string.IsNullOrEmpty(text) && text != key)
                                     {
                                         dataColumn.Header = text;
                                     }
@@ -1353,9 +1343,9 @@ namespace ObsaTix.View
                                 var dataColumn = column as DataGridTemplateColumn;
                                 if (!string.IsNullOrEmpty(dataColumn.Header as string))
                                 {
-                                    var smodelName = nameSpace + "." + (string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(",", "_") : control.Name) + "_" + index;
-                                    var text = Translate(smodelName);
-                                    if (!string.IsNullOrEmpty(text) && text != smodelName)
+                                    var key = nameSpace + "." + (string.IsNullOrEmpty(control.Name) ? control.Margin.ToString().Replace(",", "_") : control.Name) + "_" + index;
+                                    var text = Translate(key);
+                                    if (!string.IsNullOrEmpty(text) && text != key)
                                     {
                                         dataColumn.Header = text;
                                     }
@@ -1376,14 +1366,14 @@ namespace ObsaTix.View
                             if (item is TabItem)
                             {
                                 var tabitem = item as TabItem;
-                                var temp = tabitem.Name;
-                                if (string.IsNullOrEmpty(temp))
+                                var prefix = tabitem.Name;
+                                if (string.IsNullOrEmpty(prefix))
                                 {
-                                    temp = control.Name;
+                                    prefix = control.Name;
                                 }
-                                var name = string.Format("{0}_{1}", temp, index.ToString());
+                                var name = string.Format("{0}_{1}", prefix, index.ToString());
                                 var original = tabitem.Header as string;
-                                var text = exec(name, original, "");
+                                var text = translateKey(name, original, "");
                                 if (!string.IsNullOrEmpty(text))
                                 {
                                     tabitem.Header = text;
@@ -1399,10 +1389,10 @@ namespace ObsaTix.View
                     if (control != null)
                     {
                         var index = 0;
-                        var temp = control.Name;
-                        if (string.IsNullOrEmpty(temp))
+                        var prefix = control.Name;
+                        if (string.IsNullOrEmpty(prefix))
                         {
-                            temp = control.Margin.ToString().Replace(",", "_");
+                            prefix = control.Margin.ToString().Replace(",", "_");
                         }
                         foreach (var item in control.Items)
                         {
@@ -1411,9 +1401,9 @@ namespace ObsaTix.View
                                 var comboitem = item as ComboBoxItem;
                                 if (comboitem != null)
                                 {
-                                    var name = string.Format("{0}_{1}", temp, index.ToString());
+                                    var name = string.Format("{0}_{1}", prefix, index.ToString());
                                     var original = comboitem.Content as string;
-                                    var text = exec(name, original, "");
+                                    var text = translateKey(name, original, "");
                                     if (!string.IsNullOrEmpty(text))
                                     {
                                         comboitem.Content = text;
@@ -1437,18 +1427,18 @@ namespace ObsaTix.View
                                 name = control.Margin.ToString().Replace(",", "_");
                             }
 
-                            Dictionary<int, string> temp = new Dictionary<int, string>();
+                            Dictionary<int, string> translated = new Dictionary<int, string>();
                             if (control.ComboBoxDataDic != null)
                             {
                                 foreach (var item in control.ComboBoxDataDic)
                                 {
                                     name = string.Format("{0}_{1}", name, item.Key.ToString());
-                                    var text = exec(name, item.Value, "");
-                                    temp.Add(item.Key, string.IsNullOrEmpty(text) ? item.Value : text);
+                                    var text = translateKey(name, item.Value, "");
+                                    translated.Add(item.Key, string.IsNullOrEmpty(text) ? item.Value : text);
                                 }
                                 // The dictionary is replaced, not changed in place, so the control
                                 // takes in the new option texts.
-                                control.ComboBoxDataDic = temp;
+                                control.ComboBoxDataDic = translated;
                             }
                         }
                     }
@@ -1466,16 +1456,16 @@ namespace ObsaTix.View
                                 name = control.Margin.ToString().Replace(",", "_");
                             }
 
-                            Dictionary<int, string> temp = new Dictionary<int, string>();
+                            Dictionary<int, string> translated = new Dictionary<int, string>();
                             if (control.ComboBoxDataDic != null)
                             {
                                 foreach (var item in control.ComboBoxDataDic)
                                 {
                                     name = string.Format("{0}_{1}", name, item.Key.ToString());
-                                    var text = exec(name, item.Value, "");
-                                    temp.Add(item.Key, string.IsNullOrEmpty(text) ? item.Value : text);
+                                    var text = translateKey(name, item.Value, "");
+                                    translated.Add(item.Key, string.IsNullOrEmpty(text) ? item.Value : text);
                                 }
-                                control.ComboBoxDataDic = temp;
+                                control.ComboBoxDataDic = translated;
                             }
                         }
                     }
@@ -1509,14 +1499,14 @@ namespace ObsaTix.View
 
         /// <summary>
         /// 添加绑定集合的UserControl数据
-        /// @list 添加绑定集合的UserControl数据 
+        /// @id 添加绑定集合的UserControl数据 
         /// </summary>
-        /// <param name="list"></param>
-        public void AddBindingVariableId(string list)
+        /// <param name="id"></param>
+        public void AddBindingVariableId(string id)
         {
             if (_collection != null)
             {
-                _collection.Add(list);
+                _collection.Add(id);
             }
         }
         /// <summary>

@@ -76,10 +76,10 @@ namespace ObsaTix.Window
             DataGrid1.ItemsSource = options;  
 
             // Resets horizontal scroll so a reused window always starts at the left edge.
-            DependencyObject child = FindVisualChild<ScrollViewer>(DataGrid1);
-            if (child != null)
+            ScrollViewer scrollViewer = FindVisualChild<ScrollViewer>(DataGrid1);
+            if (scrollViewer != null)
             {
-                ((ScrollViewer)child).ScrollToHorizontalOffset(0);
+                scrollViewer.ScrollToHorizontalOffset(0);
             }
         }
 
