@@ -121,9 +121,9 @@ namespace MDDIDOSettingPage
             DIDOFunctionView.ClearAll();
         }
 
-        public void GetRecord(out MDDIDOSettingPage.Mode.DIDOBingdingRecord re, string card, string channel)
+        public void GetRecord(out MDDIDOSettingPage.Mode.DIDOBingdingRecord record, string card, string channel)
         {
-            DIDOFunctionView.GetRecord(out re, card, channel);
+            DIDOFunctionView.GetRecord(out record, card, channel);
         }
 
         public void UpdateFunctionGridView()

@@ -65,8 +65,7 @@ namespace MDDIDOSettingPage.UserControl
         {
             // The value is parsed with int.Parse, so it must be a decimal integer string; text
             // such as "0x1F" throws FormatException.
-            bool  bRetVal = _DigitalFunctionAddr.GetValue(int.Parse(value));         
-            SetValue(bRetVal);
+            SetValue(_DigitalFunctionAddr.GetValue(int.Parse(value)));
         }
     }
 }

@@ -8,12 +8,12 @@ namespace MDDIDOSettingPage.UserControl
     /// </summary>
     public class ErrorViewControl : BaseUserControl
     {
-        private readonly TextBlock _titleLable = new TextBlock { Text = "ERR" };
+        private readonly TextBlock _titleLabel = new TextBlock { Text = "ERR" };
         private bool _isOn;
 
         public ErrorViewControl()
         {
-            Content = _titleLable;
+            Content = _titleLabel;
             DataContext = this;
         }
 
@@ -30,7 +30,7 @@ namespace MDDIDOSettingPage.UserControl
         public void OffLine()
         {
             IsOn = false;
-            _titleLable.Text = (string)Application.Current.FindResource("Offline");
+            _titleLabel.Text = (string)Application.Current.FindResource("Offline");
         }
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace MDDIDOSettingPage.UserControl
         public void UpdateErrorStatus(int mainErr, int subErr)
         {
             IsOn = mainErr != 0 || subErr != 0;
-            _titleLable.Text = IsOn ? string.Format("ERR {0}.{1}", mainErr, subErr) : "ERR";
+            _titleLabel.Text = IsOn ? string.Format("ERR {0}.{1}", mainErr, subErr) : "ERR";
         }
     }
 }

@@ -54,10 +54,8 @@ namespace MDDIDOSettingPage.UserControl
                 return;
             }
             // Hex text is accepted with or without a 0x prefix, e.g. "0x1A" and "1A" both give 26.
-            string strAddr = value.Replace("0x","");
-            bool bRetVal = _DigitalFunctionAddr.GetValue(System.Convert.ToInt32(strAddr, 16));
-
-            IsOn = bRetVal;
+            string hexText = value.Replace("0x","");
+            IsOn = _DigitalFunctionAddr.GetValue(System.Convert.ToInt32(hexText, 16));
         }
 
         public bool IsOn

@@ -50,12 +50,12 @@ namespace MDDIDOSettingPage.UserControl
             this.Guid = guid;
             this.FuncAddr = varInfoFunciton.Addr.ToString();
             FuncitonVar = varInfoFunciton;
-            var tempDataIndex = new BindingList<VariableItem_Iner>();
+            var functions = new BindingList<VariableItem_Iner>();
             for (int i = 0; i < FuncitonVar.Items.Count; i++)
             {
-                tempDataIndex.Add(FuncitonVar.Items[i]);
+                functions.Add(FuncitonVar.Items[i]);
             }
-            DIDOFunctions = tempDataIndex;
+            DIDOFunctions = functions;
             // SetFuncVal runs only when the last item index exceeds SelVal. E.g. with 4 items,
             // SelVal 2 passes (3 > 2) but SelVal 3 does not.
             if (DIDOFunctions.Count - 1 > SelVal)

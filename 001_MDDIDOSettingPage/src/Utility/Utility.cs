@@ -14,11 +14,11 @@ namespace MDDIDOSettingPage.Utility
         {
             // The sorted copy is made before Clear, since OrderBy is lazy and would otherwise read
             // a collection that has already been emptied.
-            List<TSource> soted = source.OrderBy(keySelector).ToList();
+            List<TSource> sorted = source.OrderBy(keySelector).ToList();
             source.Clear();
-            foreach (TSource tsource in soted)
+            foreach (TSource item in sorted)
             {
-                source.Add(tsource);
+                source.Add(item);
             }
         }
 

@@ -41,7 +41,7 @@ namespace MDDIDOSettingPage.View
             memberData = new ObservableCollection<DIDOBingdingRecord>();
         }
 
-        public void GetRecord(out DIDOBingdingRecord re, string card, string channel)
+        public void GetRecord(out DIDOBingdingRecord record, string card, string channel)
         {
             if (memberData != null)
             {
@@ -52,7 +52,7 @@ namespace MDDIDOSettingPage.View
                     // first match is returned.
                     if (memberData[i].CardIndex.Equals(card) && memberData[i].Channel.Equals(channel))
                     {
-                        re = memberData[i];
+                        record = memberData[i];
                         return;
                     }
                 }
@@ -66,7 +66,7 @@ namespace MDDIDOSettingPage.View
             // Utility.Sort is applied after every insert.
             Utility.Utility.Sort(memberData);
 
-            re = recordObj;
+            record = recordObj;
         }
 
        private void Read_Click(object sender, RoutedEventArgs e)

@@ -127,8 +127,8 @@ namespace MDDIDOSettingPage.View
             IVariableInterop interOp = pageView.Interop;
             double runVal = interOp.GetVarDl(_shaftGuid, addRun.ToString());
             // Error codes are read as doubles and cast to int, which drops any fraction.
-            int MainErr = (int)interOp.GetVarDl(_shaftGuid, addMainErr.ToString());
-            int SubErr = (int)interOp.GetVarDl(_shaftGuid, addSubErr.ToString());
+            int mainErr = (int)interOp.GetVarDl(_shaftGuid, addMainErr.ToString());
+            int subErr = (int)interOp.GetVarDl(_shaftGuid, addSubErr.ToString());
 
             // POW
             if(runVal == double.MinValue)
@@ -144,7 +144,7 @@ namespace MDDIDOSettingPage.View
             }
 
             // ERR 
-            this.ErrLight.UpdateErrorStatus(MainErr, SubErr);
+            this.ErrLight.UpdateErrorStatus(mainErr, subErr);
 
             // RUN
             this.RunLight.UpdateRunStatus(runVal);

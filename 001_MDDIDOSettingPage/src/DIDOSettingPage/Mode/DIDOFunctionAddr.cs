@@ -34,8 +34,8 @@ namespace DIDOSettingPage.Mode
         /// </summary>
         public bool GetValue(double functionValue)
         {
-            int rd = (int)(long)functionValue;
-            if ((_bitCmpValue & rd) != 0)
+            int rawValue = (int)(long)functionValue;
+            if ((_bitCmpValue & rawValue) != 0)
             {
                 return true;
             }
@@ -73,7 +73,7 @@ namespace DIDOSettingPage.Mode
         /// Selects which of the input and output sets Name, FuncAddr and GetValue use, as described
         /// on DIStatus.
         /// </summary>
-        int _DIOStatus;
+        int _diStatus;
 
         int _diFuncAddr = 0;
         int _diBitIndex;
@@ -108,8 +108,8 @@ namespace DIDOSettingPage.Mode
         /// </summary>
         public int DIStatus
         {
-            get { return _DIOStatus; }
-            set { _DIOStatus = value; }
+            get { return _diStatus; }
+            set { _diStatus = value; }
         }
 
         public string Name
@@ -162,7 +162,7 @@ namespace DIDOSettingPage.Mode
 
         public bool GetValue(double functionValue)
         {
-            int rd = (int)(long)functionValue;
+            int rawValue = (int)(long)functionValue;
             int cmpValue = 0;
             // Picks the input or output mask by DIStatus, as FuncAddr picks the address (the shared
             // port reads as input), then applies the same bit test as DigitalFunctionAddr.GetValue.
@@ -179,7 +179,7 @@ namespace DIDOSettingPage.Mode
                 cmpValue = _diBitCmpValue;
             }
 
-            if ((cmpValue & rd) != 0)
+            if ((cmpValue & rawValue) != 0)
             {
                 return true;
             }
@@ -201,8 +201,7 @@ namespace DIDOSettingPage.Mode
                 if (value >= 0 && value <= 31)
                 {
                     _diBitIndex = value;
-                    double lv_BitCMP = Math.Pow(2.0, value);
-                    _diBitCmpValue = (int)(uint)lv_BitCMP;
+                    _diBitCmpValue = (int)(uint)Math.Pow(2.0, value);
                 }
             }
         }
@@ -215,8 +214,7 @@ namespace DIDOSettingPage.Mode
                 if (value >= 0 && value <= 31)
                 {
                     _doBitIndex = value;
-                    double lv_BitCMP = Math.Pow(2.0, value);
-                    _doBitCmpValue = (int)(uint)lv_BitCMP;
+                    _doBitCmpValue = (int)(uint)Math.Pow(2.0, value);
                 }
             }
         }
