@@ -232,14 +232,14 @@ namespace MDStunePage.UserControl
             // Any exception from parsing or writing is logged and swallowed.
             try
             {
-                double db = 0;
+                double number = 0;
                 // Unparsable text writes nothing, and the typed text stays until the next live
                 // value arrives.
-                if (Double.TryParse(InputBox.Text, out db))
+                if (Double.TryParse(InputBox.Text, out number))
                 {
-                    _pageView.WriteVarDl(this.VariableId, db);
+                    _pageView.WriteVarDl(this.VariableId, number);
                     // Echoes the parsed number in its own format, so "1.50" shows as "1.5".
-                    Value = db.ToString();
+                    Value = number.ToString();
                 }
             }
             catch(Exception except)
