@@ -794,10 +794,10 @@ namespace MelneLor
         private string FindLanguage(string strKey, string strDefault)
         {
             string strValue = strDefault;
-            object FindVale =  TryFindResource(strKey);
-            if(FindVale != null)
+            object found =  TryFindResource(strKey);
+            if(found != null)
             {
-                strValue = FindVale.ToString();
+                strValue = found.ToString();
             }
             return strValue;
         }
@@ -822,15 +822,15 @@ namespace MelneLor
                 return null;
             }
             System.Data.DataTable dataTable = new System.Data.DataTable();
-            // nCombin is the grid column count; with 22 grid columns the table gets 5 + 16 = 21
+            // nColumnCount is the grid column count; with 22 grid columns the table gets 5 + 16 = 21
             // columns.
-            int nCombin = DataGrid1.Columns.Count;
+            int nColumnCount = DataGrid1.Columns.Count;
             dataTable.Columns.Add(new DataColumn(FindLanguage("LogColumn_No", "序号")));
             dataTable.Columns.Add(new DataColumn(FindLanguage("LogColumn_FileNo", "文件编号")));
             dataTable.Columns.Add(new DataColumn(FindLanguage("LogColumn_Date", "日期")));
             dataTable.Columns.Add(new DataColumn(FindLanguage("LogColumn_Time", "时间")));
             dataTable.Columns.Add(new DataColumn(FindLanguage("LogColumn_SubModel", "子设备")));
-            for (int i= 6; i<nCombin; i++)
+            for (int i= 6; i<nColumnCount; i++)
             {
                 string strHeader = DataGrid1.Columns[i].Header.ToString();
                 dataTable.Columns.Add(new DataColumn(strHeader));
@@ -846,11 +846,11 @@ namespace MelneLor
                     itemRow[2] = logCatalogInfoItem.Date;
                     itemRow[3] = logCatalogInfoItem.Time;
                     itemRow[4] = logCatalogInfoItem.SubType;
-                    // Row indices 5 to nCombin - 2 line up with the table columns after the fixed
+                    // Row indices 5 to nColumnCount - 2 line up with the table columns after the fixed
                     // five, and index i is filled from LogType(i - 4). With 22 grid columns, i
                     // runs from 5 to 20 and covers LogType1 to LogType16; a column past index 20
                     // would be left empty.
-                    for (int i = 5; i < (nCombin - 1); i++)
+                    for (int i = 5; i < (nColumnCount - 1); i++)
                     {
                         if (i == 5)
                         {
@@ -1099,10 +1099,6 @@ namespace MelneLor
                 return null;
             }
             tempLogFileInfo.BuildFromData(tempLogFileData);
-            if(tempLogFileInfo.LogFileBodys.Count > 0)
-            {
-                int nTempFileID = tempLogFileInfo.LogFileBodys[0].FileID;
-            }
             return tempLogFileInfo;
         }
         #endregion
