@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using GarneLio.Interop;
+using GarneLio.Model;
 using GarneLio.ViewModel;
 using ObsaTix.Utility;
 using ObsaTix.View;
@@ -86,10 +87,10 @@ namespace GarneLio
             {
                 // Only the INV-N layout is filled here; GetVariableList always loads the InvElec
                 // boxes, even for MiniINV.
-                case "0001001701050001FFFFFFFF00190001FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF":/*INV-N*/
+                case ElectronicInfo.MD880_INV_Electronic:/*INV-N*/
                     InvElectronic.Visibility = Visibility.Visible;
                     break;
-                case "0001001701060001FFFFFFFF00190001FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF":/*MiniINV*/
+                case ElectronicInfo.MD880_mini_INV_Electronic:/*MiniINV*/
                     MiniInvElectroni.Visibility = Visibility.Visible;
                     break;
                 default:break;

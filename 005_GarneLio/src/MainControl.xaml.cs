@@ -245,8 +245,6 @@ namespace GarneLio
             {
                 try
                 {
-                    var pageId = pageView.PageId;
-                    var pageViewPageName = pageView.PageName;
                     var parent = pageView.Parent as Grid;
                     if (parent != null)
                     {

@@ -60,25 +60,25 @@ namespace GarneLio.Model
 			string xmlName = string.Empty;
 			switch (electronicTag)
 			{
-				case "0001001701050001FFFFFFFF00190001FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF": //MD880_INV
+				case ElectronicInfo.MD880_INV_Electronic: //MD880_INV
 					xmlName = "MD880_INV";
 					break;
-				case "0001001701060001FFFFFFFF00190001FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF": //MD880mini_INV
+				case ElectronicInfo.MD880_mini_INV_Electronic: //MD880mini_INV
 					xmlName = "MD880mini_INV";
 					break;
-				case "0001001701050001FFFFFFFF00190006FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF": //MD880_DCDC
-				case "00010017010C0001FFFFFFFF00210006FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF"://MD880_DCDC
-                case "00010017010F0001FFFFFFFF01410006FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF": //MD880_DCDC
+				case ElectronicInfo.HECU_DCDC_Rectifier: //MD880_DCDC
+				case ElectronicInfo.HCU_Type_DCDC://MD880_DCDC
+                case ElectronicInfo.HCU_Type_DCDC_E0: //MD880_DCDC
 					xmlName = "MD880_DCDC";
 					break;
-				case "0001001701070001FFFFFFFF00210001FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF": //MD880_377_INV
-				case "00010017010C0001FFFFFFFF00210001FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF": //MD880_377_INV
-				case "00010017010F0001FFFFFFFF01410001FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF"://MD880_377_INV
+				case ElectronicInfo.MD880_377_INV_Electronic: //MD880_377_INV
+				case ElectronicInfo.MD880_Type_INV_Electronic: //MD880_377_INV
+				case ElectronicInfo.MD880_Type_INV_Electronic_E0://MD880_377_INV
 					xmlName = "MD880_377_INV";
 					break;
 			    // This tag is shorter than the others, so it matches only an exactly equal string,
 			    // never a longer tag with the same start.
-			    case "000100200101FFFFFFFFFFFF01430001" ://MD600
+			    case ElectronicInfo.MD600_Type_INV_Electronic ://MD600
 			        xmlName = "MD600";
 			        break;
 			}
@@ -141,7 +141,7 @@ namespace GarneLio.Model
 				{
 					// Any element with children counts as a group, including text content. A leaf
 					// must therefore be an empty element.
-					var isGroup = xmlNode.ChildNodes.Count > 0 ? true : false; //有无子节点
+					var isGroup = xmlNode.ChildNodes.Count > 0; //有无子节点
 					if (isGroup)                                            //子节点有数据，就是分组节点
 					{
 						var functionDiagramGroup = new FunctionDiagramGroup(xmlNode.Attributes["id"].Value); //初始化分组对象
@@ -181,7 +181,7 @@ namespace GarneLio.Model
 				//xml里配置项item json形如{"id": "Diagram1","pageId": "Page0000001","name": "test1"},获取"id"所在属性值
 				string nodeName = linkChildNode.Attributes["id"].Value;
 
-				var isGroup = linkChildNode.ChildNodes.Count > 0 ? true : false; //有无子节点
+				var isGroup = linkChildNode.ChildNodes.Count > 0; //有无子节点
 
 				if (isGroup)                                            //子节点有数据，就是分组节点
 				{
@@ -194,12 +194,9 @@ namespace GarneLio.Model
 				{
 					#region 下面是相关实现codes
 
-					//先拷贝出来相关的key, 接着定义出来具体的类型
-					string q_nodeName = nodeName;
-
 					//完成相关的类型获取
 					string ns = @"InoFunctionDiagramView";
-					String qt = ns + "." + q_nodeName;
+					String qt = ns + "." + nodeName;
 
 					// The view assembly is loaded again for every leaf, and a missing DLL throws
 					// to Initialize's catch. GetType returns null for an unknown id, and that leaf
@@ -249,11 +246,9 @@ namespace GarneLio.Model
 		/// </summary>
 		private void GenerateSubItem(string nodeName)
 		{
-			string q_nodeName = nodeName;
-
 			//完成相关的类型获取
 			string ns = @"InoFunctionDiagramView";
-			String qt = ns + "." + q_nodeName;
+			String qt = ns + "." + nodeName;
 
 			var ltype = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InoFunctionDiagramView.dll")).GetType(qt);
 
@@ -313,7 +308,7 @@ namespace GarneLio.Model
 
 			foreach (XmlNode xmlNode in xmlDoc.FirstChild.ChildNodes)
 			{
-				var isGroup = xmlNode.ChildNodes.Count > 0 ? true : false; //有无子节点
+				var isGroup = xmlNode.ChildNodes.Count > 0; //有无子节点
 				if (isGroup)                                            //子节点有数据，就是分组节点
 				{
 					//group必要语言也很多，比如“监控”等
@@ -357,11 +352,9 @@ namespace GarneLio.Model
 		{
 			HashSet<Tuple<string, string>> groupCollection = new HashSet<Tuple<string, string>>();
 
-			string q_nodeName = nodeName;
-
 			//完成相关的类型获取
 			string ns = @"InoFunctionDiagramView";
-			String qt = ns + "." + q_nodeName;
+			String qt = ns + "." + nodeName;
 
 			var ltype = assembly.GetType(qt);
 
@@ -409,7 +402,7 @@ namespace GarneLio.Model
 				//xml里配置项item json形如{"id": "Diagram1","pageId": "Page0000001","name": "test1"},获取"id"所在属性值
 				string nodeName = linkChildNode.Attributes["id"].Value;
 
-				var isGroup = linkChildNode.ChildNodes.Count > 0 ? true : false; //有无子节点
+				var isGroup = linkChildNode.ChildNodes.Count > 0; //有无子节点
 				if (isGroup)                                            //子节点有数据，就是分组节点
 				{
 					//group也需要获取多国语言名
@@ -426,12 +419,9 @@ namespace GarneLio.Model
 				{
 					#region 下面是相关实现codes
 
-					//先拷贝出来相关的key, 接着定义出来具体的类型
-					string q_nodeName = nodeName;
-
 					//完成相关的类型获取
 					string ns = @"InoFunctionDiagramView";
-					String qt = ns + "." + q_nodeName;
+					String qt = ns + "." + nodeName;
 
 					var ltype = assembly.GetType(qt);
 

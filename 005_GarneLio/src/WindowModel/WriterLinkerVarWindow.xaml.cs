@@ -74,10 +74,10 @@ namespace GarneLio.WindowModel
                     ParameterNameTextBox.Text = varObj.ID;
                     CommentTextBox.Text = varObj.Comment;
                 }
-                var varD = _mainViewModel.ReadVarDl(_mainViewModel.ModuleGuid, Address);
+                var rawValue = _mainViewModel.ReadVarDl(_mainViewModel.ModuleGuid, Address);
                 // The read value is truncated to int, so any fractional part is dropped before it
                 // becomes the selection code.
-                var text = ((int)varD).ToString();
+                var text = ((int)rawValue).ToString();
 
                 Value = text;
                 CurrentValueTextBox.Text = text;
@@ -89,9 +89,9 @@ namespace GarneLio.WindowModel
             Address = strAddress;
         }
 
-        public void SetMainViewModel(MainViewModel obj)
+        public void SetMainViewModel(MainViewModel mainViewModel)
         {
-            _mainViewModel = obj;
+            _mainViewModel = mainViewModel;
         }
 
         public ExternGroupInfo GetExternGroupInfo()
@@ -210,11 +210,11 @@ namespace GarneLio.WindowModel
 
         private int ConvertIDtoNumber880(string id)
         {
-            var temp = id.Replace("U", "").Replace("u", "").Replace("-", "");
+            var digits = id.Replace("U", "").Replace("u", "").Replace("-", "");
             var value = 0;
             try
             {
-                value = int.Parse(temp);
+                value = int.Parse(digits);
             }
             catch (Exception)
             {
@@ -257,8 +257,8 @@ namespace GarneLio.WindowModel
             private string ConvertNumberToId(int value)
             {
              
-                var temp = value - 1000;
-                return string.Format("{0}{1}{2}{3:D2}", "U", temp / 100, "-", temp % 100);
+                var number = value - 1000;
+                return string.Format("{0}{1}{2}{3:D2}", "U", number / 100, "-", number % 100);
                 
             }
 
