@@ -26,11 +26,11 @@ namespace ParameterMarcoPage.Common
         /// so the model may be only partly filled. AddressMap is parsed first because the user and
         /// motor steps look titles up in its SubGroups.
         /// </summary>
-        public static void ReadParamFileXml(uint iProductLineID, uint iModuleID, ParameterMarcoModel arameterMarcoModel)
+        public static void ReadParamFileXml(uint iProductLineID, uint iModuleID, ParameterMarcoModel parameterMarcoModel)
         {
             try
             {
-                if (arameterMarcoModel == null)
+                if (parameterMarcoModel == null)
                 {
                     return;
                 }
@@ -44,13 +44,13 @@ namespace ParameterMarcoPage.Common
                 {
                     XmlNode xnModule = XmlReaderEx.ExchangeNodeElement(module);
 
-                    ParseAddressMap(xnModule["AddressMap"], arameterMarcoModel.AddressMapModel);
+                    ParseAddressMap(xnModule["AddressMap"], parameterMarcoModel.AddressMapModel);
 
-                    ParseUserMarco(xnModule["UserMarco"], arameterMarcoModel);
+                    ParseUserMarco(xnModule["UserMarco"], parameterMarcoModel);
 
-                    ParseMotorMarco(xnModule["MotorMarco"], arameterMarcoModel);
+                    ParseMotorMarco(xnModule["MotorMarco"], parameterMarcoModel);
 
-                    ParseFilterParam(xnModule["FilterParam"], arameterMarcoModel);
+                    ParseFilterParam(xnModule["FilterParam"], parameterMarcoModel);
                 }
             }
             catch (Exception e)
@@ -122,9 +122,8 @@ namespace ParameterMarcoPage.Common
                     // A missing or non-decimal TargetID or MaxSize throws, and the whole read
                     // stops.
                     address.TargetID = Convert.ToUInt16(targetId, 10);
-                    double defaultValue = 15;
                     // Every address gets TargetValue 15, whatever the XML says.
-                    address.TargetValue = (uint)defaultValue;
+                    address.TargetValue = 15;
                     string maxSize = xeAddressNodes.GetAttribute("MaxSize");
                     address.MaxSize = Convert.ToUInt16(maxSize, 10);
                     // If a Title appears twice, the later entry replaces the earlier one.
@@ -136,29 +135,29 @@ namespace ParameterMarcoPage.Common
         /// Titles not found in the address map are skipped. The list keeps the XML order of the
         /// titles that are found.
         /// </summary>
-        private static void ParseUserMarco(XmlElement addressMap, ParameterMarcoModel arameterMarcoModel)
+        private static void ParseUserMarco(XmlElement addressMap, ParameterMarcoModel parameterMarcoModel)
         {
-            if (addressMap == null || addressMap.IsEmpty || arameterMarcoModel == null || arameterMarcoModel.AddressMapModel == null || arameterMarcoModel.UserMarcoModel == null)
+            if (addressMap == null || addressMap.IsEmpty || parameterMarcoModel == null || parameterMarcoModel.AddressMapModel == null || parameterMarcoModel.UserMarcoModel == null)
             {
                 return;
             }
-            arameterMarcoModel.UserMarcoModel.Clear();
-            arameterMarcoModel.UserMarcoModel.MarcoFileName = LanguageHelper.GetStringResource("Txt_StringA000230", "用户宏");
+            parameterMarcoModel.UserMarcoModel.Clear();
+            parameterMarcoModel.UserMarcoModel.MarcoFileName = LanguageHelper.GetStringResource("Txt_StringA000230", "用户宏");
             XmlNode xnAddressMap = XmlReaderEx.ExchangeNodeElement(addressMap);
             XmlElement xmlAddresses = xnAddressMap["Addresses"];
             if (xmlAddresses == null)
             {
                 return;
             }
-            foreach (XmlElement xmlAddresse in xmlAddresses.ChildNodes)
+            foreach (XmlElement xmlAddress in xmlAddresses.ChildNodes)
             {
-                if (xmlAddresse != null)
+                if (xmlAddress != null)
                 {
-                    string title = xmlAddresse.GetAttribute("Title");
-                    if (arameterMarcoModel.AddressMapModel.SubGroups.ContainsKey(title))
+                    string title = xmlAddress.GetAttribute("Title");
+                    if (parameterMarcoModel.AddressMapModel.SubGroups.ContainsKey(title))
                     {
-                        var subAddress = arameterMarcoModel.AddressMapModel.SubGroups[title];
-                        arameterMarcoModel.UserMarcoModel.ListAddress.Add(subAddress);
+                        var subAddress = parameterMarcoModel.AddressMapModel.SubGroups[title];
+                        parameterMarcoModel.UserMarcoModel.ListAddress.Add(subAddress);
                     }
                 }
             }
@@ -181,11 +180,11 @@ namespace ParameterMarcoPage.Common
             {
                 return;
             }
-            foreach (XmlElement xmlAddresse in xmlAddresses.ChildNodes)
+            foreach (XmlElement xmlAddress in xmlAddresses.ChildNodes)
             {
-                if (xmlAddresse != null)
+                if (xmlAddress != null)
                 {
-                    string title = xmlAddresse.GetAttribute("Title");
+                    string title = xmlAddress.GetAttribute("Title");
                     if (parameterMarcoModel.AddressMapModel.SubGroups.ContainsKey(title))
                     {
                         var subAddress = parameterMarcoModel.AddressMapModel.SubGroups[title];
@@ -213,8 +212,8 @@ namespace ParameterMarcoPage.Common
                     {
                         if (childXmlElement != null)
                         {
-                            string FunctionName = childXmlElement.GetAttribute("FunctionName");
-                            motorMarcoGroups.FunctionNames.Add(FunctionName);
+                            string functionName = childXmlElement.GetAttribute("FunctionName");
+                            motorMarcoGroups.FunctionNames.Add(functionName);
                         }
                     }
                     parameterMarcoModel.MotorMarcoModel.ListMotorMarcoGroup.Add(motorMarcoGroups);
@@ -267,17 +266,17 @@ namespace ParameterMarcoPage.Common
                             // earlier reads remain. The ID is recorded even when the strategy is
                             // dropped later.
                             Constants.ControlFunctions[effectStrategy.ControlFunctionID] = effectStrategy.ControlFunctionID;
-                            foreach (XmlElement triggerTargeElement in triggerTargetElement.ChildNodes)
+                            foreach (XmlElement targetElement in triggerTargetElement.ChildNodes)
                             {
-                                if (triggerTargeElement != null)
+                                if (targetElement != null)
                                 { 
                                     TriggerTargetEnum targetInfo = new TriggerTargetEnum();
                                     // A missing or non-integer TargetValue throws, and the
                                     // caller's catch ends the read.
-                                    targetInfo.TargetValue = int.Parse(triggerTargeElement.GetAttribute("TargetValue"));
-                                    targetInfo.Unit = triggerTargeElement.GetAttribute("Unit");
-                                    targetInfo.Precision = triggerTargeElement.GetAttribute("Precision");
-                                    targetInfo.PerUnitValue = triggerTargeElement.GetAttribute("PerUnitValue");
+                                    targetInfo.TargetValue = int.Parse(targetElement.GetAttribute("TargetValue"));
+                                    targetInfo.Unit = targetElement.GetAttribute("Unit");
+                                    targetInfo.Precision = targetElement.GetAttribute("Precision");
+                                    targetInfo.PerUnitValue = targetElement.GetAttribute("PerUnitValue");
                                     effectStrategy.TriggerTargets.Add(targetInfo);
                                     effectStrategy.TriggerTargetsValueMap[targetInfo.TargetValue] = targetInfo;
                                 }
@@ -313,22 +312,22 @@ namespace ParameterMarcoPage.Common
             switch (Type)
             {
                 case ParamCopyIndexAddr.EleclabelIndex:
-                    addr = 0x00;
+                    addr = Constants.EleclabelIndexAddr;
                     break;
                 case ParamCopyIndexAddr.TargetID:
-                    addr = 0x60;
+                    addr = Constants.TargetIDIndexAddr;
                     break;
                 case ParamCopyIndexAddr.VariableStart:
-                    addr = 0x61;
+                    addr = Constants.VariableStartIndexAddr;
                     break;
                 case ParamCopyIndexAddr.VariableLen:
-                    addr = 0x62;
+                    addr = Constants.VariableLen;
                     break;
                 case ParamCopyIndexAddr.CopyMode:
-                    addr = 0x63;
+                    addr = Constants.CopyModeIndexAddr;
                     break;
                 case ParamCopyIndexAddr.VariableHard:
-                    addr = 0x64;
+                    addr = Constants.VariableHardAddr;
                     break;
             }
             return addr;

@@ -5,7 +5,7 @@ namespace ParameterMarcoPage.Utility
 {
     static class JsonRW
     {
-        public static void WriteJsonFile(string path, string jsonConents)
+        public static void WriteJsonFile(string path, string jsonContents)
         {
             // UTF-8 without a byte order mark. FileMode.Create truncates an existing file, and
             // WriteLine adds a trailing line break.
@@ -15,7 +15,7 @@ namespace ParameterMarcoPage.Utility
             {
                 using (var streamWrite = new StreamWriter(fileStream, uTF8Encoding))
                 {
-                    streamWrite.WriteLine(jsonConents);
+                    streamWrite.WriteLine(jsonContents);
                 }
             }
 
@@ -23,18 +23,18 @@ namespace ParameterMarcoPage.Utility
 
         public static string GetJsonFile(string filepath)
         {
-            string reslut = string.Empty;
+            string result = string.Empty;
             // OpenOrCreate creates an empty file when the path is missing, so a missing file reads
             // as an empty string.
             using (var fileStream = new FileStream(filepath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
             {
                 using (var streamReader = new StreamReader(fileStream, Encoding.UTF8))
                 {
-                    reslut = streamReader.ReadToEnd().ToString();
+                    result = streamReader.ReadToEnd();
                 }
             }
 
-            return reslut;
+            return result;
         }
     }
 }

@@ -55,10 +55,10 @@ namespace ParameterMarcoPage.View
             {
                 // Null whenever DataContext is not the device tree view model; callers skip their
                 // work in that case.
-                var tvts = DataContext as ParameterMarcoDeviceTreeViewModel;
-                if (tvts != null)
+                var treeViewModel = DataContext as ParameterMarcoDeviceTreeViewModel;
+                if (treeViewModel != null)
                 {
-                    return tvts._basePage;
+                    return treeViewModel._basePage;
                 }
                 return null;
             }
@@ -301,9 +301,9 @@ namespace ParameterMarcoPage.View
         {
             foreach (var item in e.AddedItems)
             {
-                var table = ((DataRowView)item).Row;
-                var id = table.Field<Int32>("ID");
-                var des = table.Field<string>("Describe");
+                var row = ((DataRowView)item).Row;
+                var id = row.Field<Int32>("ID");
+                var des = row.Field<string>("Describe");
                 // ID 0 is the resting entry and never writes; any other ID asks for confirmation
                 // first.
                 if (id != 0 && MessageBox.Show(des, LanguageHelper.GetStringResource("Txt_StringA000252", "更新参数宏"), MessageBoxButton.OKCancel) == MessageBoxResult.OK && PageView != null)

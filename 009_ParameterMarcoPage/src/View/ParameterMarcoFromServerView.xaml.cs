@@ -107,10 +107,10 @@ namespace ParameterMarcoPage.View
         {
             get
             {
-                var tvts = DataContext as ParameterMarcoServerTreeViewModel;
-                if (tvts != null)
+                var treeViewModel = DataContext as ParameterMarcoServerTreeViewModel;
+                if (treeViewModel != null)
                 {
-                    return tvts._basePage;
+                    return treeViewModel._basePage;
                 }
                 return null;
             }

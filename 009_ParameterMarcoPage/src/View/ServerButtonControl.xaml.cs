@@ -25,7 +25,7 @@ namespace ParameterMarcoPage.View
     /// </summary>
     public partial class ServerButtonControl : ObsaTix.View.PageView, IDownLoadMessageCallback
     {
-        private InoCommunication _conmunication;
+        private InoCommunication _communication;
 
         /// <summary>
         /// 从服务器中查找到的
@@ -40,7 +40,7 @@ namespace ParameterMarcoPage.View
         public ServerButtonControl()
         {
             // 数据
-            _conmunication = new InoCommunication(this);
+            _communication = new InoCommunication(this);
             this.DataContext = new ParameterMarcoFileViewModel(null, null, FileType.FileMarco, null);
 
             // 控件
@@ -139,7 +139,7 @@ namespace ParameterMarcoPage.View
 
         private bool Login()
         {
-            return _conmunication.Login() ;
+            return _communication.Login() ;
         }
 
         private List<FileModel> QueryFromServer(FileType type)
@@ -147,7 +147,7 @@ namespace ParameterMarcoPage.View
             List<FileModel> files = new List<FileModel>();
             // The cast throws if the service returns another response type; a null result or null
             // Data simply yields an empty list.
-            QueryFileByUserResponseList queryResult = (QueryFileByUserResponseList)_conmunication.QueryByUser((uint)type);
+            QueryFileByUserResponseList queryResult = (QueryFileByUserResponseList)_communication.QueryByUser((uint)type);
             if (queryResult != null)
             {
                 if (queryResult.Data != null)
@@ -187,7 +187,7 @@ namespace ParameterMarcoPage.View
                 return;
             }
            
-            string result = _conmunication.UploadFile(upinfo);
+            string result = _communication.UploadFile(upinfo);
             // Success is detected by this literal text in the response; any other reply, including
             // an empty one, counts as a failure.
             if (result.Contains("<success>true</success>"))
@@ -220,15 +220,15 @@ namespace ParameterMarcoPage.View
                 upload.FilePath = openFileDlg.FileName;
 
                 string jsonData = JsonRW.GetJsonFile(openFileDlg.FileName);
-                ParameterMarcoFileViewModel pageView = this.DataContext as ParameterMarcoFileViewModel;
-                if (pageView == null)
+                ParameterMarcoFileViewModel fileViewModel = this.DataContext as ParameterMarcoFileViewModel;
+                if (fileViewModel == null)
                 {
                     MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000258", "上传失败"));
                     return null;
                 }
                 // The file type is read from the JSON content by the current view model, not from
                 // the file name.
-                upload.FileType = pageView.GetFileType(jsonData);
+                upload.FileType = fileViewModel.GetFileType(jsonData);
 
 
                 return upload;
@@ -238,9 +238,9 @@ namespace ParameterMarcoPage.View
 
         /// <summary>
         /// Loads a local JSON file into the current view model and refreshes the parent's grid.
-        /// With slience set, no message box is shown.
+        /// With silent set, no message box is shown.
         /// </summary>
-        private UploadFileInfo OnOpenLocalFile(string dir, bool slience)
+        private UploadFileInfo OnOpenLocalFile(string dir, bool silent)
         {
             UploadFileInfo upload = new UploadFileInfo();
             if (upload == null)
@@ -248,10 +248,10 @@ namespace ParameterMarcoPage.View
                 return null;
             }
             string jsonData = JsonRW.GetJsonFile(dir);
-            ParameterMarcoFileViewModel pageView = this.DataContext as ParameterMarcoFileViewModel;
-            if (pageView == null)
+            ParameterMarcoFileViewModel fileViewModel = this.DataContext as ParameterMarcoFileViewModel;
+            if (fileViewModel == null)
             {
-                if (!slience)
+                if (!silent)
                 {
                     MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000258", "上传失败"));
                 }
@@ -261,9 +261,9 @@ namespace ParameterMarcoPage.View
 
             // FileContent is updated before the type is read and before the grid is refreshed, so
             // the grid shows the new content.
-            pageView.UpdateFileContent(jsonData);
+            fileViewModel.UpdateFileContent(jsonData);
 
-            upload.FileType = pageView.GetFileType(jsonData);
+            upload.FileType = fileViewModel.GetFileType(jsonData);
             if (_parent!=null)
             {
                 _parent.UpdateGrid();
@@ -289,18 +289,18 @@ namespace ParameterMarcoPage.View
         /// An empty dir means the user is asked for a target file; otherwise the content is written
         /// straight to dir. An empty file key aborts before any server call.
         /// </summary>
-        private void DownloadAndSave(string dir,bool slience=false)
+        private void DownloadAndSave(string dir,bool silent=false)
         {
 
             string key = string.Empty;
-            var pageView = this.DataContext as ParameterMarcoFileViewModel;
-            if (pageView != null)
+            var fileViewModel = this.DataContext as ParameterMarcoFileViewModel;
+            if (fileViewModel != null)
             {
-                key = pageView.GetFileKey();
+                key = fileViewModel.GetFileKey();
             }
             if (key == "")
             {
-                if (!slience) 
+                if (!silent) 
                 {
                     MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000259", "下载失败：文件提取码为空！"));
                 }
@@ -308,15 +308,15 @@ namespace ParameterMarcoPage.View
                 return;
             }
 
-            string filecontent = _conmunication.GetInFile(key);
+            string filecontent = _communication.GetInFile(key);
             if (dir == "" || dir == string.Empty)
             {
 
-                // pageView is non-null here, because a null view model leaves the key empty and
+                // fileViewModel is non-null here, because a null view model leaves the key empty and
                 // returns earlier.
                 var saveFileDlg = new Microsoft.Win32.SaveFileDialog()
                 {
-                    FileName = pageView.FileName,
+                    FileName = fileViewModel.FileName,
                     Filter = @"json Files(*.json)|*.json"
                 };
                 var result = saveFileDlg.ShowDialog();
@@ -332,7 +332,7 @@ namespace ParameterMarcoPage.View
                         MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000250", "保存失败！"));
                         return;
                     }
-                    if (!slience)
+                    if (!silent)
                     {
                         MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000249", "保存成功！"));
                     }
@@ -344,7 +344,7 @@ namespace ParameterMarcoPage.View
 
                 JsonRW.WriteJsonFile(dir, filecontent);
 
-                if (!slience)
+                if (!silent)
                 {
                     MessageBox.Show(LanguageHelper.GetStringResource("Txt_StringA000249", "保存成功！"));
                 }
@@ -355,10 +355,10 @@ namespace ParameterMarcoPage.View
         {
             String key = string.Empty;
 
-            var pageView = this.DataContext as ParameterMarcoFileViewModel;
-            if (pageView != null)
+            var fileViewModel = this.DataContext as ParameterMarcoFileViewModel;
+            if (fileViewModel != null)
             {
-                key = pageView.GetFileKey();
+                key = fileViewModel.GetFileKey();
             }
             if (key == "")
             {
@@ -367,7 +367,7 @@ namespace ParameterMarcoPage.View
             }
 
             // Only the exact reply "OK" counts as success.
-            if (this._conmunication.Delete(key).Equals("OK"))
+            if (this._communication.Delete(key).Equals("OK"))
             {
                 if (this._parent != null)
                 {
@@ -413,7 +413,7 @@ namespace ParameterMarcoPage.View
                  
 
 
-                string result = _conmunication.UploadFile(upinfo);
+                string result = _communication.UploadFile(upinfo);
                 // The same success text as the upload of an opened file.
                 if (result.Contains("<success>true</success>"))
                 {

@@ -63,14 +63,14 @@ namespace ParameterMarcoPage.ViewModel
             {
                 if (item != null && item.Param != null)
                 {
-                    EditParameterViewModel paramterViewModel = new EditParameterViewModel(this, item);
+                    EditParameterViewModel parameterViewModel = new EditParameterViewModel(this, item);
 
                     if (Constants.ControlFunctions.ContainsKey(item.Param.ID))
                     {
-                        paramterViewModel.IsSelected = true;
+                        parameterViewModel.IsSelected = true;
                     }
 
-                    _collectionParam.Add(paramterViewModel);
+                    _collectionParam.Add(parameterViewModel);
                 }
             }
 
@@ -93,22 +93,22 @@ namespace ParameterMarcoPage.ViewModel
         {
             for (int i = 0, size = this._collectionParam.Count; i < size; i++)
             {
-                EditParameterViewModel curvm = this._collectionParam[i];
-                if (curvm != null)
+                EditParameterViewModel parameter = this._collectionParam[i];
+                if (parameter != null)
                 {
-                    if (curvm.MinValue.Equals(id))
+                    if (parameter.MinValue.Equals(id))
                     {
-                        if (Double.Parse(value) > Double.Parse(curvm.Value))
+                        if (Double.Parse(value) > Double.Parse(parameter.Value))
                         {
-                            curvm.Value = value;
+                            parameter.Value = value;
                         }
                     }
-                    if (curvm.MaxValue.Equals(id))
+                    if (parameter.MaxValue.Equals(id))
                     {
 
-                        if (Double.Parse(value) < Double.Parse(curvm.Value))
+                        if (Double.Parse(value) < Double.Parse(parameter.Value))
                         {
-                            curvm.Value = value;
+                            parameter.Value = value;
                         }
                     }
 
@@ -122,15 +122,15 @@ namespace ParameterMarcoPage.ViewModel
         {
             for (int i = 0, size = this._collectionParam.Count; i < size; i++)
             {
-                EditParameterViewModel curvm = this._collectionParam[i];
-                if (curvm != null)
+                EditParameterViewModel parameter = this._collectionParam[i];
+                if (parameter != null)
                 {
                     // The first parameter whose Funcode matches wins; no match returns an empty
                     // string.
-                    if (curvm.Funcode.Equals(id))
+                    if (parameter.Funcode.Equals(id))
                     {
 
-                        return curvm.Value;
+                        return parameter.Value;
 
                     }
 

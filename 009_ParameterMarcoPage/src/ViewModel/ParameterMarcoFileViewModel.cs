@@ -121,11 +121,11 @@ namespace ParameterMarcoPage.ViewModel
                     // length that is not a multiple of four throws IndexOutOfRangeException.
                     for (int i = 0; i < num - 1; i = i + 4)
                     {
-                        ushort US = (ushort)((chars[i] << 12)
+                        ushort word = (ushort)((chars[i] << 12)
                                         + (chars[i + 1] << 8)
                                         + (chars[i + 2] << 4)
                                         + chars[i + 3]);
-                        usList.Add(US);
+                        usList.Add(word);
                     }
                     model.DeviceMarco.FileElecLable = usList.ToArray();
                 }
@@ -166,15 +166,15 @@ namespace ParameterMarcoPage.ViewModel
             {
                 if (_basePage != null)
                 {
-                    bool tmpolders = _basePage.IsOnline("");
+                    bool isOnline = _basePage.IsOnline("");
                     // A notification is raised whenever the live status differs from the stored
                     // _oldOnlineStatus, which then takes the new status.
-                    if (tmpolders != this._oldOnlineStatus)
+                    if (isOnline != this._oldOnlineStatus)
                     {
-                        this._oldOnlineStatus = tmpolders;
+                        this._oldOnlineStatus = isOnline;
                         this.OnPropertyChanged(PropertyName.InOnline);
                     }
-                    return tmpolders;
+                    return isOnline;
                 }
                 return false;
             }
@@ -258,11 +258,11 @@ namespace ParameterMarcoPage.ViewModel
             {
                 // 107 marks a motor macro file and 106 a normal macro file. UpdateFileModel casts
                 // this same number back to FileType.
-                FileJsonInfo.FileType = 107;
+                FileJsonInfo.FileType = (uint)FileType.MotorMarco;
             }
             else
             {
-                FileJsonInfo.FileType = 106;
+                FileJsonInfo.FileType = (uint)FileType.FileMarco;
             }
             FileJsonInfo.FileTypeName = LanguageHelper.GetStringResource("Txt_StringA000232", "用户宏文件");
             FileJsonInfo.Comment = LanguageHelper.GetStringResource("Txt_StringA000288", "自定义");
@@ -327,11 +327,11 @@ namespace ParameterMarcoPage.ViewModel
             FileJsonInfo.FileVersion = "1.0";
             if (IsMotorMarco)
             {
-                FileJsonInfo.FileType = 107;
+                FileJsonInfo.FileType = (uint)FileType.MotorMarco;
             }
             else
             {
-                FileJsonInfo.FileType = 106;
+                FileJsonInfo.FileType = (uint)FileType.FileMarco;
             }
             FileJsonInfo.FileTypeName = LanguageHelper.GetStringResource("Txt_StringA000232", "用户宏文件");
             FileJsonInfo.Comment = LanguageHelper.GetStringResource("Txt_StringA000288", "自定义");
@@ -395,11 +395,11 @@ namespace ParameterMarcoPage.ViewModel
             FileJsonInfo.FileVersion = "1.0";
             if (fileType == FileType.MotorMarco)
             {
-                FileJsonInfo.FileType = 107;
+                FileJsonInfo.FileType = (uint)FileType.MotorMarco;
             }
             else
             {
-                FileJsonInfo.FileType = 106;
+                FileJsonInfo.FileType = (uint)FileType.FileMarco;
             }
             FileJsonInfo.FileTypeName = LanguageHelper.GetStringResource("Txt_StringA000242", "参数宏文件");
             FileJsonInfo.Comment = LanguageHelper.GetStringResource("Txt_StringA000288", "自定义");
@@ -858,7 +858,7 @@ namespace ParameterMarcoPage.ViewModel
         /// <returns></returns>
         private List<ushort> ByteToUin16(List<byte> listByte)
         {
-            List<ushort> jj = new List<ushort>();
+            List<ushort> words = new List<ushort>();
             int len = listByte.Count;
             for (int i = 0; i < len;)
             {
@@ -867,9 +867,9 @@ namespace ParameterMarcoPage.ViewModel
                 // listByte[i + 1].
                 u16 = (ushort)(listByte[i] << 8 | listByte[i + 1]);
                 i = i + 2;
-                jj.Add(u16);
+                words.Add(u16);
             }
-            return jj;
+            return words;
         }
         /// <summary>
         /// 将字节流转化后的uint16数据去掉尾部无效数据并赋值给新的uint16数组
@@ -1147,11 +1147,11 @@ namespace ParameterMarcoPage.ViewModel
             {
                 outData.Clear();
             }
-            ParameterMarcoDeviceTreeViewModel p = Parent as ParameterMarcoDeviceTreeViewModel;
-            if (p != null)
+            ParameterMarcoDeviceTreeViewModel treeViewModel = Parent as ParameterMarcoDeviceTreeViewModel;
+            if (treeViewModel != null)
             {
-                ParameterMarcoPage.ViewModel.ParameterMarcoViewModel _p = p.Parent;
-                if (_p != null && _p._basePage != null)
+                ParameterMarcoPage.ViewModel.ParameterMarcoViewModel pageViewModel = treeViewModel.Parent;
+                if (pageViewModel != null && pageViewModel._basePage != null)
                 {
 
 
@@ -1161,7 +1161,7 @@ namespace ParameterMarcoPage.ViewModel
                     {
                         ushort[] data = new ushort[16];
                         ushort uAddr = Common.Utility.ConvertIndexTypeToAddr(euType);
-                        ret = p._basePage.ReadParamCopy((ushort)(uAddr + uShift), uLen, ref data);
+                        ret = treeViewModel._basePage.ReadParamCopy((ushort)(uAddr + uShift), uLen, ref data);
                         // The 16-word buffer is trimmed or zero-padded to exactly uLen words.
                         Array.Resize(ref data, uLen);
                         outData = data.ToList();
@@ -1173,18 +1173,18 @@ namespace ParameterMarcoPage.ViewModel
         private bool WriteParamCopyCommand(ParamCopyIndexAddr euType, ushort uShift, ushort uLen, ushort[] uData) 
         {
             bool ret = false;
-            ParameterMarcoDeviceTreeViewModel p = Parent as ParameterMarcoDeviceTreeViewModel;
-            if (p != null)
+            ParameterMarcoDeviceTreeViewModel treeViewModel = Parent as ParameterMarcoDeviceTreeViewModel;
+            if (treeViewModel != null)
             {
-                ParameterMarcoPage.ViewModel.ParameterMarcoViewModel _p = p.Parent;
-                if (_p != null && _p._basePage != null)
+                ParameterMarcoPage.ViewModel.ParameterMarcoViewModel pageViewModel = treeViewModel.Parent;
+                if (pageViewModel != null && pageViewModel._basePage != null)
                 {
                     ushort uAddr = Common.Utility.ConvertIndexTypeToAddr(euType);
                     // The write is tried up to three times, sleeping 200 ms on the calling thread
                     // after each failure.
                     for (int i = 3; !ret && i > 0; i--)
                     {
-                        ret = _p._basePage.WriteParamCopy((ushort)(uAddr + uShift), uLen, uData);
+                        ret = pageViewModel._basePage.WriteParamCopy((ushort)(uAddr + uShift), uLen, uData);
                         if (!ret)
                         {
                             System.Threading.Thread.Sleep(200);
@@ -1197,8 +1197,8 @@ namespace ParameterMarcoPage.ViewModel
 
         private int ReadGroupID()
         {
-            ParameterMarcoDeviceTreeViewModel p = Parent as ParameterMarcoDeviceTreeViewModel;
-            if (p != null)
+            ParameterMarcoDeviceTreeViewModel treeViewModel = Parent as ParameterMarcoDeviceTreeViewModel;
+            if (treeViewModel != null)
             {
                 DeviceMarcoFile deviceFile = FileModel.DeviceMarco;
                 if (deviceFile == null)
@@ -1207,16 +1207,16 @@ namespace ParameterMarcoPage.ViewModel
                     // then refused by the range check.
                     return 0;
                 }
-                return (int)p._basePage.ReadVarDl(deviceFile.UsedFlagFunctionAddress);
+                return (int)treeViewModel._basePage.ReadVarDl(deviceFile.UsedFlagFunctionAddress);
             }
             return 0;
         }
 
         public void FileToDevice()
         {
-            double ip = 0;
-            ParameterMarcoViewModel p = Parent as ParameterMarcoViewModel;
-            if (p != null && p._basePage != null)
+            double value = 0;
+            ParameterMarcoViewModel pageViewModel = Parent as ParameterMarcoViewModel;
+            if (pageViewModel != null && pageViewModel._basePage != null)
             {
                 // The value 0 is written to the variable with ID "FP-15" in group "FP", and only
                 // when the parent is a ParameterMarcoViewModel.
@@ -1224,11 +1224,11 @@ namespace ParameterMarcoPage.ViewModel
                 {
                     if (group.Id == "FP")
                     {
-                        foreach (Variable varibale in group.Variables)
+                        foreach (Variable variable in group.Variables)
                         {
-                            if (varibale.ID == "FP-15")
+                            if (variable.ID == "FP-15")
                             {
-                                p._basePage.WriteVarDl(varibale.Address.ToString(), ip);
+                                pageViewModel._basePage.WriteVarDl(variable.Address.ToString(), value);
                             }
                         }
                     }

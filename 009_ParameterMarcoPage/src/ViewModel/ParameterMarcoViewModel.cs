@@ -103,14 +103,14 @@ namespace ParameterMarcoPage.ViewModel
             {
                 foreach (var address in ParameterMarcoModel.AddressMapModel.SubGroups)
                 {
-                    Address temp = address.Value;
-                    if (null != temp)
+                    Address entry = address.Value;
+                    if (null != entry)
                     {
-                        var temparaddress = _basePage.GetVariableInfo(temp.UsedFlagFunction);
+                        var flagVariable = _basePage.GetVariableInfo(entry.UsedFlagFunction);
 
-                        if (null != temparaddress)
+                        if (null != flagVariable)
                         {
-                            temp.UsedFlagFunctionAddress = temparaddress.Addr.ToString();
+                            entry.UsedFlagFunctionAddress = flagVariable.Addr.ToString();
                         }
                     }
                 }
